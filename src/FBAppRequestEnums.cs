@@ -1,0 +1,13 @@
+public enum FBAppRequestActionType
+{
+    Send,
+    AskFor,
+    Turn,
+    Undefined
+}
+
+public enum FBAppRequestState
+{
+    Pending,
+    Deleted
+}
