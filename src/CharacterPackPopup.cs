@@ -12,8 +12,8 @@ public class CharacterPackPopup : MonoBehaviour
 	public void OnBuy()
 	{
 		// The bonus is set before Purchase is called.
-		InAppManager.Instance.bonus = Lock.Encrypt("2500");
-		InAppManager.Instance.Purchase(InAppPurchaseType.CharacterPack1.ToString(), "");
+		ShopManager.Instance.bonus = Lock.Encrypt("2500");
+		ShopManager.Instance.Purchase(InAppPurchaseType.CharacterPack1.ToString(), "");
 	}
 
 	public void OnClose()

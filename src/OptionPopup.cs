@@ -152,7 +152,7 @@ public class OptionPopup : MonoBehaviour {
         // The loading popup is stored on MainManager so it can be closed after the restore
         // finishes.
         MainManager.loadingPopup = Common.PopupCreate("Popup_Loading");
-        InAppManager.Instance.Restore();
+        ShopManager.Instance.Restore();
     }
 
     public void OnTutorial()

@@ -1,22 +1,4 @@
 using UnityEngine;
-/// <summary>
-/// Enum names are passed as product ids through ToString, so renaming an entry changes the id that
-/// is sent.
-/// </summary>
-public enum InAppPurchaseType
-{
-    None,
-    
-    LevelDemage,
-    LevelHp,
-    LevelPowerUnlocking,
-    Gold,
-    Gold_1,
-    Gold_2,
-    Exp,
-    Equip,
-    BloodSteal,
-}
 public class ShopPopup : MonoBehaviour {
 
 	public static GameObject popup;
@@ -150,7 +132,7 @@ public class ShopPopup : MonoBehaviour {
             if (m_SelectProduct == InAppPurchaseType.None) return;
             MainManager.ButtonSwitch = false;
             if (m_SelectProduct != InAppPurchaseType.None)
-                InAppManager.Instance.Purchase(m_SelectProduct.ToString(), "");
+                ShopManager.Instance.Purchase(m_SelectProduct.ToString(), "");
         }
 	}
 

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ADSManager
+{
+	// Why the ad being watched was asked for.
+	public static WatchAdSituationType Situation = WatchAdSituationType.None;
+}

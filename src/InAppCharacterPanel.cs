@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InAppCharacterPanel : MonoBehaviour
+{
+	public void Success()
+	{
+		gameObject.SetActive(false);
+	}
+}

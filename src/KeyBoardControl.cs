@@ -1,0 +1,75 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class KeyBoardControl : MonoBehaviour
+{
+	public KeyBoardManager.Type type = KeyBoardManager.Type.Normal;
+
+	BoomRangeControl boomRange;
+	HoleRangeControl holeRange;
+	bool gone = false;
+
+	void Awake()
+	{
+		boomRange = GetComponentInChildren<BoomRangeControl>();
+		holeRange = GetComponentInChildren<HoleRangeControl>();
+	}
+
+	void Update()
+	{
+		if (GameManager.touchEnable && transform.position.x <= KeyBoardManager.leftPos.x)
+		{
+			GoOff();
+		}
+	}
+
+	void GoOff()
+	{
+		if (type.ToString().Contains("Hole"))
+		{
+			GameManager.touchEnable = false;
+			Instantiate(Resources.Load<GameObject>("Effects/_eff/BlackHole"));
+		}
+		else if (type != KeyBoardManager.Type.Normal)
+		{
+			GameManager.instance.monster.Attack(type.ToString().Contains("Boss"));
+		}
+		Disapeear();
+	}
+
+	public void KnockBack(float distance)
+	{
+		Vector3 pos = transform.position;
+		pos.x += distance;
+		if (pos.x > KeyBoardManager.rightPos.x)
+		{
+			pos.x = KeyBoardManager.rightPos.x;
+		}
+		transform.position = pos;
+	}
+
+	public void Disapeear()
+	{
+		if (gone)
+		{
+			return;
+		}
+		gone = true;
+		KeyBoardManager.keyBoards.Remove(gameObject);
+
+		// A boom or hole key takes the keys in its range with it.
+		List<GameObject> near = boomRange ? boomRange.KeyBoard : holeRange ? holeRange.KeyBoard : null;
+		if (near != null)
+		{
+			foreach (GameObject key in near.ToArray())
+			{
+				if (key)
+				{
+					KeyBoardManager.keyBoards.Remove(key);
+					Destroy(key);
+				}
+			}
+		}
+		Destroy(gameObject);
+	}
+}
