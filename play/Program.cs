@@ -114,8 +114,8 @@ public static class Program
 		}
 		catch (TargetInvocationException e)
 		{
-			Engine.Errors.Add(e.InnerException.ToString());
-			Console.WriteLine("Exception: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+			Engine.Errors.Add(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+			Console.WriteLine("Exception: " + Engine.Errors[Engine.Errors.Count - 1]);
 		}
 	}
 

@@ -8,7 +8,8 @@ namespace Spine
 	{
 		public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 		public event EventDelegate Event;
-		// Every one-shot animation carries these events at these times of its own (one second long).
+		// Every animation carries these events at these times of its own (one second long); a looping one fires them
+		// again on each cycle, as Spine does.
 		static readonly string[] names = { "Effect_0", "Effect_1", "END" };
 		static readonly float[] times = { 0.3f, 0.6f, 1f };
 		internal string name = "";
@@ -30,10 +31,15 @@ namespace Spine
 			if (name == "") return;
 			time += delta;
 			// A handler that changes the animation ends the old one's events.
-			for (int p = play; !loop && p == play && next < times.Length && time >= times[next]; )
+			for (int p = play; p == play && next < times.Length && time >= times[next]; )
 			{
 				Spine.Event e = new Spine.Event(new EventData(names[next++]));
 				if (Event != null) Event(this, 0, e);
+				if (loop && p == play && next == times.Length)
+				{
+					time -= 1f;
+					next = 0;
+				}
 			}
 		}
 
