@@ -93,10 +93,10 @@ public class SoloCharacterPopup : MonoBehaviour {
         t_level.text = "LV." + UserData.UserLevelExpDemandExp(select)[0];
         // Green text in brackets is the bonus from equipment, artifacts and overcome.
         t_dmg.text = UserData.GetMinAtk(select) + " - " + UserData.GetMaxAtk(select) + " [00ff00]" + "(+" + (UserData.equipItem.MinAtk(true) + Artifact.Atk() + UserData.charInfo[select].overcome.Atk(0)) + ")[-]";
-        t_hp.text = UserData.GetHp(select) + " [00ff00]" + "(+" + (UserData.equipItem.Hp(true) + Artifact.Hp() + UserData.charInfo[select].overcome.Hp(0) + UserData.charInfo[select].overcome.Hp(0)) + ")[-]";
-        t_cri.text = UserData.GetCri(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Cri(true) + Artifact.Cri() + UserData.charInfo[select].overcome.Cri(0) + UserData.charInfo[select].overcome.Cri(0))+ ")[-]";
-        t_cp.text = UserData.GetCp(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Cp(true) + Artifact.Cp() + UserData.charInfo[select].overcome.Cp(0) + UserData.charInfo[select].overcome.Cp(0)) + ")[-]";
-        t_evs.text = UserData.GetEvs(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Evs(true) + Artifact.Evs() + UserData.charInfo[select].overcome.Evs(0) + UserData.charInfo[select].overcome.Evs(0)) + ")[-]";
+        t_hp.text = UserData.GetHp(select) + " [00ff00]" + "(+" + (UserData.equipItem.Hp(true) + Artifact.Hp() + UserData.charInfo[select].overcome.Hp(0)) + ")[-]";
+        t_cri.text = UserData.GetCri(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Cri(true) + Artifact.Cri() + UserData.charInfo[select].overcome.Cri(0))+ ")[-]";
+        t_cp.text = UserData.GetCp(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Cp(true) + Artifact.Cp() + UserData.charInfo[select].overcome.Cp(0)) + ")[-]";
+        t_evs.text = UserData.GetEvs(select).ToString("f1") + "%" + " [00ff00]" + "(+" + (UserData.equipItem.Evs(true) + Artifact.Evs() + UserData.charInfo[select].overcome.Evs(0)) + ")[-]";
 
         t_combo.text = Localization.Get("characterskillname" + select);
     }
