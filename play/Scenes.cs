@@ -104,10 +104,7 @@ public static class Scenes
 		gm.tg_UserStat = Add<UIToggle>("TG_UserStat", gm.pl_bottom);
 
 		gm.stageBar = Add<GameStageBarControl>("StageBar", root);
-		GameObject marker = Make("SP_Stage", gm.stageBar.gameObject);
-		marker.AddComponent<UISprite>();
-		marker.SetActive(false);
-		gm.stageBar.p_sp_stage = marker;
+		gm.stageBar.p_sp_stage = Resources.Load<GameObject>("SP_Stage");
 		gm.stageBar.sp_firstOn = Add<UISprite>("SP_FirstOn", gm.stageBar.gameObject);
 		gm.stageBar.sp_On = Add<UISprite>("SP_On", gm.stageBar.gameObject);
 		gm.stageBar.sp_bossOn = Add<UISprite>("SP_BossOn", gm.stageBar.gameObject);

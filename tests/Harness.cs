@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -16,17 +14,7 @@ public static class Harness
 	public static void Start(string scene = "Intro")
 	{
 		Engine.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
-		{
-			if (t.TypeInitializer != null && !t.ContainsGenericParameters)
-			{
-				DynamicMethod again = new DynamicMethod("", null, Type.EmptyTypes, t.Module, true);
-				ILGenerator il = again.GetILGenerator();
-				il.Emit(OpCodes.Call, t.TypeInitializer);
-				il.Emit(OpCodes.Ret);
-				((Action)again.CreateDelegate(typeof(Action)))();
-			}
-		}
+		Engine.ResetStatics(typeof(GameManager).Assembly, typeof(Lock), typeof(Common));
 		Scenes.Register();
 		Engine.LoadScene(scene);
 	}

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -12,10 +13,35 @@ public class StartTests
 		Assert.Equal(Localization.Get("warningnotsave"), Harness.Text("T_WarningInfo"));
 		Assert.Equal(Engine.ApplicationIdentifier, Common.packageName);
 		Assert.NotNull(UserData.time);
+		UserData.UserGold = 1234;
 
 		Engine.Run(3);
 		Assert.Equal("Main", Application.loadedLevelName);
-		Assert.Equal("0", Harness.Text("T_Gold"));
+		Assert.Equal("1,234", Harness.Text("T_Gold"));
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ANewDayPaysTheDailyGoldOnce()
+	{
+		Harness.StartMain();
+		PlayerPrefs.SetString("time", Lock.Encrypt(DateTime.Now.AddDays(-1).ToString()));
+
+		Restart();
+		Assert.Equal("200", Harness.Text("T_Gold"));
+		Assert.Equal("1", PlayerPrefs.GetString("DailyCount"));
+
+		Restart();
+		Assert.Equal("200", Harness.Text("T_Gold"));
+		Assert.Equal("1", PlayerPrefs.GetString("DailyCount"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// The game started again on the same save folder.
+	static void Restart()
+	{
+		Engine.Reset(Engine.PersistentDataPath);
+		Engine.LoadScene("Intro");
+		Engine.Run(3);
 	}
 }

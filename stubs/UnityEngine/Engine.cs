@@ -44,13 +44,26 @@ namespace UnityEngine
 			for (int i = (int)Math.Round(seconds / FrameStep); i > 0; i--) Scene.Step();
 		}
 
-		// Destroys everything, then runs every other stand-in type's static initializer again (UnityEngine's first).
+		// Destroys everything, then sets every other stand-in type's statics back to their start (UnityEngine's first).
 		public static void Reset(string persistentDataPath)
 		{
 			foreach (var r in Scene.roots.ToArray()) Scene.DestroyNow(r.gameObject);
 			PersistentDataPath = persistentDataPath;
-			foreach (var t in typeof(Engine).Assembly.GetTypes().OrderBy(t => t.Namespace != "UnityEngine"))
-				if (t != typeof(Engine) && !t.ContainsGenericParameters && t.TypeInitializer is ConstructorInfo init)
+			ResetStatics(typeof(Engine).Assembly, typeof(Engine).Assembly.GetTypes().Where(t => t.Namespace == "UnityEngine" && t != typeof(Engine)).ToArray());
+			Records.Clear();
+			Errors.Clear();
+		}
+
+		// For tests: every static field of the assembly's types to its default (a field initialized to a default value
+		// has no initializer code), then each type's static initializer again, the given types first.
+		public static void ResetStatics(Assembly assembly, params Type[] first)
+		{
+			var types = first.Concat(assembly.GetTypes().Except(first)).Where(t => t != typeof(Engine) && !t.ContainsGenericParameters).ToArray();
+			foreach (var t in types)
+				foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			foreach (var t in types)
+				if (t.TypeInitializer is ConstructorInfo init)
 				{
 					// TypeInitializer.Invoke does nothing once a type is initialized, so its code is called directly.
 					var again = new DynamicMethod("", null, Type.EmptyTypes, t.Module, true);
@@ -59,8 +72,6 @@ namespace UnityEngine
 					il.Emit(OpCodes.Ret);
 					((Action)again.CreateDelegate(typeof(Action)))();
 				}
-			Records.Clear();
-			Errors.Clear();
 		}
 
 		public static void Record(string what) => Records.Add(what);
