@@ -70,51 +70,59 @@ public static class Program
 		}
 		GameObject control = arg == null ? null : GameObject.Find(arg);
 		UIToggle toggle = control ? control.GetComponent<UIToggle>() : null;
-		if (toggle)
+		UIButton button = control ? control.GetComponent<UIButton>() : null;
+		if ((toggle && !toggle.enabled) || (button && (!button.enabled || !button.isEnabled)))
 		{
-			// A tap flips the toggle; NGUI then runs the handlers it lists.
-			toggle.value = !toggle.value;
-			if (toggle.onChange != null && toggle.onChange.Contains(handler))
-			{
-				return;
-			}
-		}
-		ParameterInfo[] parameters = method.GetParameters();
-		object[] args = new object[parameters.Length];
-		for (int i = 0; i < args.Length; i++)
-		{
-			Type p = parameters[i].ParameterType;
-			if (p == typeof(GameObject))
-			{
-				args[i] = control;
-			}
-			else if (p == typeof(UIPopupList))
-			{
-				UIPopupList list = ((Component)target).GetComponentInChildren<UIPopupList>();
-				// Choosing an item sets the list's value; NGUI then runs the handlers it lists.
-				list.value = arg;
-				if (list.onChange != null && list.onChange.Contains(handler))
-				{
-					return;
-				}
-				args[i] = list;
-			}
-			else if (arg != null)
-			{
-				args[i] = Convert.ChangeType(arg, p, CultureInfo.InvariantCulture);
-			}
-			else
-			{
-				args[i] = parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null;
-			}
+			// NGUI ignores a tap on a disabled control.
+			Console.WriteLine(arg + " is disabled");
+			return;
 		}
 		try
 		{
+			if (toggle)
+			{
+				// A tap flips the toggle; NGUI then runs the handlers it lists.
+				toggle.value = !toggle.value;
+				if (toggle.onChange != null && toggle.onChange.Contains(handler))
+				{
+					return;
+				}
+			}
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] args = new object[parameters.Length];
+			for (int i = 0; i < args.Length; i++)
+			{
+				Type p = parameters[i].ParameterType;
+				if (p == typeof(GameObject))
+				{
+					args[i] = control;
+				}
+				else if (p == typeof(UIPopupList))
+				{
+					UIPopupList list = ((Component)target).GetComponentInChildren<UIPopupList>();
+					// Choosing an item sets the list's value; NGUI then runs the handlers it lists.
+					list.value = arg;
+					if (list.onChange != null && list.onChange.Contains(handler))
+					{
+						return;
+					}
+					args[i] = list;
+				}
+				else if (arg != null)
+				{
+					args[i] = Convert.ChangeType(arg, p, CultureInfo.InvariantCulture);
+				}
+				else
+				{
+					args[i] = parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null;
+				}
+			}
 			method.Invoke(target, args);
 		}
-		catch (TargetInvocationException e)
+		catch (Exception e)
 		{
-			Engine.Errors.Add(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+			Exception inner = e is TargetInvocationException ? e.InnerException : e;
+			Engine.Errors.Add(inner.GetType().Name + ": " + inner.Message);
 			Console.WriteLine("Exception: " + Engine.Errors[Engine.Errors.Count - 1]);
 		}
 	}

@@ -20,13 +20,13 @@ public class ShopTests
 		shop.OnPurchase();
 		shop.OnPurchase();
 		Assert.True(MainManager.loadingPopup);
-		Engine.Step();
+		Engine.Run(1);
 		Assert.False(MainManager.loadingPopup);
 		Assert.True(MainManager.ButtonSwitch);
 		Assert.Single(Engine.Records, r => r.StartsWith("Purchase:"));
 		Harness.Find<MainManager>().OnCharacterPack();
 		Harness.Find<CharacterPackPopup>().OnBuy();
-		Engine.Step();
+		Engine.Run(1);
 		Assert.False(MainManager.loadingPopup);
 		Assert.Equal("0", Harness.Text("T_Gold"));
 

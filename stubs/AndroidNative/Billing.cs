@@ -82,12 +82,16 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 			inventory.purchases.Add(p);
 			r = new BillingResult(true, "Success", p);
 		}
-		StartCoroutine(NextFrame(() => ActionProductPurchased(r)));
+		StartCoroutine(StoreDialog(() => ActionProductPurchased(r)));
 	}
 
-	IEnumerator NextFrame(Action answer)
+	// The store's purchase dialog answers half a second (of frames) later.
+	IEnumerator StoreDialog(Action answer)
 	{
-		yield return null;
+		for (int i = 0; i < 25; i++)
+		{
+			yield return null;
+		}
 		answer();
 	}
 
