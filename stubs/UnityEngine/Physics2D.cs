@@ -66,6 +66,9 @@ namespace UnityEngine
 
 		static bool Live(Collider2D c) => !c.destroyed && c.on && c.gameObject.activeInHierarchy;
 
+		// An object whose Destroy is pending is gone before Unity's next physics step.
+		static bool Doomed(Transform t) => t != null && (Scene.doomed.Contains(t.gameObject) || Doomed(t.parent));
+
 		static void Send(Collider2D to, On hook, object arg)
 		{
 			foreach (var c in to.gameObject.comps.ToArray())
@@ -74,7 +77,7 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			var boxes = Scene.Components(typeof(BoxCollider2D)).Cast<BoxCollider2D>().Where(c => c.on).ToList();
+			var boxes = Scene.Components(typeof(BoxCollider2D)).Cast<BoxCollider2D>().Where(c => c.on && !Scene.doomed.Contains(c) && !Doomed(c.transform)).ToList();
 			var touching = new HashSet<(Collider2D, Collider2D)>();
 			foreach (Rigidbody2D rb in Scene.Components(typeof(Rigidbody2D)))
 			{

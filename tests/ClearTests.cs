@@ -1,0 +1,164 @@
+using System.IO;
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+public class ClearTests
+{
+	static void Kill(GameManager gm)
+	{
+		gm.monster.currentHp = Lock.Encrypt("1");
+		BattleTests.Key(KeyBoardManager.Type.Normal);
+		Engine.Step();
+		gm.OnAttack();
+		Engine.Run(4f);
+	}
+
+	[Fact]
+	public void AClearPaysExpAndGoldAndTheLevelUpChoiceLeadsToTheNextStage()
+	{
+		GameManager gm = BattleTests.Play(1);
+		Engine.Seed(2);
+		UserData.charInfo[0].exp = Lock.Encrypt("15");
+		Kill(gm);
+		Assert.Equal("25", Lock.Decrypt(UserData.charInfo[0].exp));
+		Assert.Equal(5, UserData.UserGold);
+		Assert.Equal("5", Harness.Text("T_Gold"));
+		Assert.Equal(Localization.Get("leveltuto0"), Harness.Text("T_Text"));
+
+		StatPointPopup popup = Harness.Find<StatPointPopup>();
+		popup.OnTuto();
+		popup.OnTuto();
+		popup.OnStatButton_2();
+		Engine.Run(2f);
+		Assert.Equal("2", Lock.Decrypt(UserData.charInfo[0].hp));
+		Assert.Contains(UserData.charInfo[0].hp, PlayerPrefs.GetString("charInfo"));
+		Assert.True(UserData.LevelTutoClear);
+		Assert.Equal(2, gm.Stage);
+		Assert.Equal("Orc", Harness.Text("T_MonsterName"));
+		Assert.Equal("2", Harness.Text("T_UserLevel"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ABossGivesTreasureShareTalkAndChapterClearThenTheNextChapter()
+	{
+		GameManager gm = BattleTests.Play(1);
+		gm.Stage = 5;
+		MonsterData.StageSetting();
+		Engine.Step();
+		Kill(gm);
+		Assert.Equal(Localization.Get("equipitem1"), Harness.Text("T_Name"));
+		Assert.Equal(5, UserData.equipItem.MinAtk(false));
+		Assert.Equal(2, UserData.UserChapter);
+
+		TreasurePopup treasure = Harness.Find<TreasurePopup>();
+		treasure.OnShare();
+		Engine.Step();
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "screenShot.png")));
+		Assert.StartsWith("Share:", Engine.Records.Last(r => !r.StartsWith("Sound")));
+		treasure.OnBack();
+		Engine.Step();
+		Assert.Equal(Localization.Get("talkEnd0"), Harness.Text("T_Talk"));
+		Engine.Run(5.1f);
+		Harness.Find<ChapterClearPopup>().OnOk();
+		Engine.Step();
+		Harness.Find<MapControl>().OnChapter(GameObject.Find("BT_Chapter_2"));
+		Engine.Run(0.1f);
+		Assert.Equal(2, GameManager.SelectChapter);
+		Assert.Equal("13", Harness.Text("T_MonsterLevel"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Theory]
+	[InlineData(false, 0, false, 0, 10, 5, 0)]
+	[InlineData(true, 0, false, 0, 20, 5, 1)]
+	[InlineData(false, 1, true, 95, 105, 20, 1)]
+	public void ClearRewardsAndLevelsGained(bool expBonus, int artifacts, bool comboFinish, int startExp, int exp, int gold, int levels)
+	{
+		GameManager gm = BattleTests.Game(1);
+		UserData.inapplist.ExpBonus = expBonus;
+		UserData.ArtifactCount = artifacts;
+		GameManager.gameResultSystem.comboFinish = comboFinish;
+		UserData.charInfo[0].exp = Lock.Encrypt(startExp + "");
+		GameManager.gameResultSystem.StageClear();
+		Assert.Equal(exp, UserData.charInfo[0].exp.EncToDecInt());
+		Assert.Equal(gold, UserData.UserGold);
+		Assert.Equal(levels == 0 ? 1 : levels, StatPointPopup.levelupCount.EncToDecInt());
+		Assert.Equal(1, UserData.UserBestStage);
+	}
+
+	static string[] Choices()
+	{
+		StatPointPopup popup = Common.PopupCreate("Popup_StatPoint").GetComponent<StatPointPopup>();
+		Engine.Step();
+		return popup.buttons.Select(b => b.transform.Find("T_Stat").GetComponent<UILabel>().text + "/" + b.transform.Find("SP_StatBand").GetComponent<UISprite>().spriteName).ToArray();
+	}
+
+	[Fact]
+	public void StatChoicesAreFixedInTheTutorialThenThreeDistinctEligibleOnes()
+	{
+		GameManager gm = BattleTests.Game();
+		StatPointPopup.levelupCount = Lock.Encrypt("3");
+		Assert.Equal(new[] { "Min ATK/Paper_1", "Max ATK/Paper_1", "HP/Paper_3" }, Choices());
+		Harness.Find<StatPointPopup>().OnStatButton_2();
+		Assert.Equal(6, UserData.charInfo[0].Hp(false));
+		Assert.Equal("1", Lock.Decrypt(StatPointPopup.levelupCount));
+
+		UserData.charInfo[0].cri = Lock.Encrypt("950");
+		for (int seed = 0; seed < 10; seed++)
+		{
+			Engine.Seed(seed);
+			string[] names = Choices().Select(c => c.Split('/')[0]).ToArray();
+			Assert.Equal(3, names.Distinct().Count());
+			Assert.DoesNotContain(Localization.Get("cri"), names);
+			Object.Destroy(StatPointPopup.popup);
+			Engine.Step();
+		}
+	}
+
+	[Theory]
+	[InlineData(100, 120)]
+	[InlineData(190, 200)]
+	public void APotionHealsATenthUpToTheMaximum(int hp, int healed)
+	{
+		GameManager gm = BattleTests.Game();
+		gm.character.currentHp = Lock.Encrypt(hp + "");
+		PoolManager.Pools["Effect"].Spawn("Potion", new Vector3(0, 0.2f, 0), Quaternion.identity);
+		Engine.Run(3f);
+		Assert.Equal(healed, gm.character.currentHp.EncToDecInt());
+		Assert.Equal(healed + " / 200", Harness.Text("T_UserHp"));
+	}
+
+	[Fact]
+	public void APowerStoneRaisesMinAtkAndTheRunGoesOn()
+	{
+		GameManager gm = BattleTests.Game();
+		PowerStoneControl stone = PoolManager.Pools["Effect"].Spawn("PowerStone", Vector3.zero, Quaternion.identity).GetComponent<PowerStoneControl>();
+		stone.CurrentChapter = 11;
+		stone.Amount = "3";
+		stone.GetTweenPlay();
+		Engine.Run(1.1f);
+		Assert.Equal(3, UserData.equipItem.MinAtk(false));
+		Assert.Equal(Localization.Get("powerstonename0") + " +3", Harness.Text("T_Name"));
+		Assert.StartsWith("[ffff00]13 - 18", Harness.Text("T_UserAtk"));
+		Harness.Find<TreasurePopup>().OnBack();
+		Engine.Run(2f);
+		Assert.Equal(2, gm.Stage);
+	}
+
+	[Theory]
+	[InlineData(0, "1 0 0 0 0 0 False False")]
+	[InlineData(1, "2 0 0 0 0 0 False False")]
+	[InlineData(2, "2 5 10 5 0 0 False False")]
+	[InlineData(3, "2 5 10 5 1000 50 False False")]
+	[InlineData(4, "2 5 10 5 1000 50 True False")]
+	[InlineData(5, "2 5 10 5 1000 50 True True")]
+	public void ArtifactTiers(int count, string bonuses)
+	{
+		Harness.Start();
+		UserData.ArtifactCount = count;
+		Assert.Equal(bonuses, string.Join(" ", Artifact.Gold(), Artifact.Cri(), Artifact.Cp(), Artifact.Evs(), Artifact.Hp(), Artifact.Atk(), Artifact.Immortal(), Artifact.JinBoos()));
+	}
+}
