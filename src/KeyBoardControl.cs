@@ -39,13 +39,7 @@ public class KeyBoardControl : MonoBehaviour
 
 	public void KnockBack(float distance)
 	{
-		Vector3 pos = transform.position;
-		pos.x += distance;
-		if (pos.x > KeyBoardManager.rightPos.x)
-		{
-			pos.x = KeyBoardManager.rightPos.x;
-		}
-		transform.position = pos;
+		transform.position += new Vector3(distance, 0, 0);
 	}
 
 	public void Disapeear()

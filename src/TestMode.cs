@@ -9,6 +9,6 @@ public class TestMode : MonoBehaviour
 	{
 		// type is a stage code as in StageTypeDB: a TypeDB index, "b<boss>", "r" or "e".
 		MonsterData.Type = type;
-		MonsterData.Level = Lock.Encrypt((level < 1 ? 1 : level).ToString());
+		MonsterData.Level = Lock.Encrypt(level.ToString());
 	}
 }

@@ -70,14 +70,16 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	public void purchase(string SKU)
 	{
 		Engine.Record("Purchase: " + SKU);
+		// The test's payment covers this purchase only, whatever the store answers.
+		bool paid = payNext;
+		payNext = false;
 		BillingResult r;
 		if (!connected) r = new BillingResult(false, "Billing service unavailable on device.");
 		else if (!products.Contains(SKU)) r = new BillingResult(false, "Item Unavailable");
 		else if (inventory.purchases.Exists(p => p.SKU == SKU)) r = new BillingResult(false, "Item Already Owned");
-		else if (!payNext) r = new BillingResult(false, "User canceled.");
+		else if (!paid) r = new BillingResult(false, "User canceled.");
 		else
 		{
-			payNext = false;
 			GooglePurchaseTemplate p = new GooglePurchaseTemplate(SKU);
 			inventory.purchases.Add(p);
 			r = new BillingResult(true, "Success", p);

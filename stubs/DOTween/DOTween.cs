@@ -1,13 +1,12 @@
 // Stand-in for DOTween: linear tweens that run on the frame loop in scaled time.
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace DG.Tweening
 {
 	public enum Ease { Linear, InQuad, OutQuad, InQuart, InOutQuart, InExpo, OutBounce }
-	public enum LoopType { Restart, Yoyo }
+	public enum LoopType { Yoyo }
 	public delegate void TweenCallback();
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T pNewValue);
@@ -44,9 +43,11 @@ namespace DG.Tweening
 				begin = null;
 				apply(p);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
-				killed = true;	// safe mode: a failing getter or setter ends the tween
+				// Safe mode: a failing getter or setter ends the tween, with the error logged.
+				killed = true;
+				Engine.Fail(e);
 				return;
 			}
 			if (!end) return;
@@ -61,14 +62,12 @@ namespace DG.Tweening
 
 		void Update()
 		{
-			ExceptionDispatchInfo error = null;
 			foreach (Tweener t in tweens.ToArray())
 			{
 				try { if (!t.killed) t.Step(Time.deltaTime); }
-				catch (Exception e) { error = error ?? ExceptionDispatchInfo.Capture(e); }
+				catch (Exception e) { Engine.Fail(e); }
 			}
 			tweens.RemoveAll(t => t.killed);
-			if (error != null) error.Throw();
 		}
 	}
 

@@ -62,19 +62,14 @@ public class AchievementManager
 public class CloudManager
 {
 	public static CloudManager Instance { get; } = new CloudManager();
-	static string Local { get { return Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json"); } }
 	static string Cloud { get { return Path.Combine(Engine.PersistentDataPath, "Cloud", "PlayerPrefs.json"); } }
 
 	public void Save()
 	{
 		PlayerPrefs.Save();
-		bool any = File.Exists(Local);
-		if (any)
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Cloud));
-			File.Copy(Local, Cloud, true);
-		}
-		Engine.Record(any ? "Cloud: saved" : "Cloud: nothing to save");
+		Directory.CreateDirectory(Path.GetDirectoryName(Cloud));
+		File.Copy(PlayerPrefs.File, Cloud, true);
+		Engine.Record("Cloud: saved");
 	}
 
 	public void Load()
@@ -82,7 +77,7 @@ public class CloudManager
 		bool any = File.Exists(Cloud);
 		if (any)
 		{
-			File.Copy(Cloud, Local, true);
+			File.Copy(Cloud, PlayerPrefs.File, true);
 			PlayerPrefs.Reload();
 		}
 		Engine.Record(any ? "Cloud: loaded" : "Cloud: nothing to load");

@@ -225,7 +225,6 @@ namespace UnityEngine
 			beforeEnd = true;
 			Time.deltaTime = Engine.FrameStep * Time.timeScale;
 			now += Time.deltaTime;
-			Time.time = (float)now;
 			var s = starts.ToArray();
 			starts.Clear();
 			foreach (var c in s)
@@ -248,17 +247,24 @@ namespace UnityEngine
 			Flush();
 			var l = level;
 			level = null;
-			if (l != null) Call(null, typeof(Engine).GetMethod("LoadScene"), l);
+			if (l != null)
+			{
+				try { Engine.LoadScene(l); }
+				catch (Exception e) { Engine.Fail(e); }
+			}
 		}
 
 		static void Invokes()
 		{
+			// Each runs once a frame at most; one made meanwhile waits for the next frame, as in Unity.
+			var waiting = new HashSet<Invocation>(invokes);
 			while (true)
 			{
 				Invocation next = null;
 				foreach (var i in invokes)
-					if (i.due <= now + 1e-5 && (next == null || i.due < next.due)) next = i;
+					if (waiting.Contains(i) && i.due <= now + 1e-5 && (next == null || i.due < next.due)) next = i;
 				if (next == null) return;
+				waiting.Remove(next);
 				if (next.rate > 0 && next.owner) next.due += next.rate;
 				else invokes.Remove(next);
 				if (!next.owner) continue;
@@ -276,7 +282,6 @@ namespace UnityEngine
 
 		static bool Ready(Coroutine co)
 		{
-			if (co.wait is Coroutine sub) return sub.done;
 			if (co.wait is WaitForSeconds) return frame > co.frame && now >= co.until - 1e-5;
 			return frame > co.frame;
 		}
@@ -293,7 +298,6 @@ namespace UnityEngine
 				return;
 			}
 			var y = co.routine.Current;
-			if (y is IEnumerator nested) y = co.owner.StartCoroutine(nested);
 			co.wait = y;
 			co.frame = frame + (y is WaitForEndOfFrame && !beforeEnd ? 1 : 0);
 			if (y is WaitForSeconds w) co.until = now + w.seconds;

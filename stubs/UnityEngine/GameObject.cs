@@ -45,8 +45,10 @@ namespace UnityEngine
 		internal Component GetComponent(Type t) => comps.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
+		// Only active objects are searched, as in Unity.
 		public T GetComponentInChildren<T>()
 		{
+			if (!activeInHierarchy) return default;
 			var c = GetComponent(typeof(T));
 			if (c != null) return (T)(object)c;
 			foreach (var k in transform.kids)

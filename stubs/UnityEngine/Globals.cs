@@ -8,7 +8,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; } = Engine.FrameStep;
-		public static float time { get; internal set; } = 0;
 		public static float timeScale = 1;
 	}
 
@@ -32,7 +31,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, string> store = Load();
 
-		static string File => Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json");
+		internal static string File => Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json");
 
 		static Dictionary<string, string> Load() => System.IO.File.Exists(File) ? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, string>();
 
@@ -48,11 +47,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) => store.ContainsKey(key);
-
-		public static void DeleteKey(string key)
-		{
-			if (store.Remove(key)) Save();
-		}
 
 		public static void Save()
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) => Scene.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
 
-		public void CancelInvoke() => Scene.invokes.RemoveAll(i => i.owner == this);
 
 		// Runs the routine at once up to its first yield; it then goes on in the frame loop.
 		public Coroutine StartCoroutine(IEnumerator routine)

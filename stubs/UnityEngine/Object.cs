@@ -58,7 +58,7 @@ namespace UnityEngine
 				copy = CloneTree(src, null, map, pairs);
 				copy.n = src.name + "(Clone)";
 				copy.transform.localPosition = src.transform.position;
-				foreach (var (a, b) in pairs) CopyFields(a, b, a.GetType(), map, 0);
+				foreach (var (a, b) in pairs) CopyFields(a, b, a.GetType(), map);
 			}
 			finally { Scene.quiet--; }
 			Scene.Refresh(copy, true);
@@ -107,35 +107,30 @@ namespace UnityEngine
 		{
 			if (t.IsArray) return Kept(t.GetElementType());
 			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Kept(t.GetGenericArguments()[0]);
-			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine" && t.IsValueType
-				|| t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract && !(t.Namespace ?? "").StartsWith("System");
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine" && t.IsValueType;
 		}
 
-		static void CopyFields(object from, object to, Type t, Dictionary<Object, Object> map, int depth)
+		static void CopyFields(object from, object to, Type t, Dictionary<Object, Object> map)
 		{
-			foreach (var f in Fields(t)) f.SetValue(to, Map(f.GetValue(from), f.FieldType, map, depth));
+			foreach (var f in Fields(t)) f.SetValue(to, Map(f.GetValue(from), f.FieldType, map));
 		}
 
-		static object Map(object v, Type t, Dictionary<Object, Object> map, int depth)
+		static object Map(object v, Type t, Dictionary<Object, Object> map)
 		{
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
 			if (v is Array a)
 			{
 				var r = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) r.SetValue(Map(a.GetValue(i), t.GetElementType(), map, depth), i);
+				for (int i = 0; i < a.Length; i++) r.SetValue(Map(a.GetValue(i), t.GetElementType(), map), i);
 				return r;
 			}
 			if (v is IList l && t.IsGenericType)
 			{
 				var r = (IList)Activator.CreateInstance(t);
-				foreach (var x in l) r.Add(Map(x, t.GetGenericArguments()[0], map, depth));
+				foreach (var x in l) r.Add(Map(x, t.GetGenericArguments()[0], map));
 				return r;
 			}
-			if (v == null || t.IsValueType || v is string) return v;
-			if (depth > 7) return null;
-			var c = Activator.CreateInstance(v.GetType(), true);
-			CopyFields(v, c, v.GetType(), map, depth + 1);
-			return c;
+			return v;
 		}
 
 		public static Object FindObjectOfType(Type type) => Scene.Components(type).FirstOrDefault();
