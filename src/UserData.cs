@@ -388,6 +388,7 @@ public static class UserData
 		return float.Parse(characterAttribute[character][column]);
 	}
 
+	// The stat at its level: base + growth × (level − 1), growth being a share of the base (points count as base).
 	static int Grown(int character, int column, int point)
 	{
 		float factor = 1 + Attribute(character, 8) * (UserLevelExpDemandExp(character)[0] - 1);
