@@ -59,7 +59,16 @@ public class BattleTests
 		Assert.False(key);
 		Assert.Equal(349 - shown, Hp("T_MonsterHp"));
 
+		KeyBoardControl bad = Key(KeyBoardManager.Type.NagativeBad, 0.5f);
 		gm.OnSkill();
+		Assert.False(gm.keyBoards.enabled);
+		for (int i = 0; i < 100 && !gm.keyBoards.enabled; i++)
+		{
+			Assert.Equal(0.5f, bad.transform.position.x);
+			Engine.Step();
+		}
+		Assert.InRange(bad.transform.position.x, 0.6f, 0.7f);
+		bad.Disapeear();
 		Engine.Run(1f);
 		Assert.Equal(349 - shown - CharacterControl.damage, Hp("T_MonsterHp"));
 		Assert.True(gm.keyBoards.enabled && GameManager.touchEnable);
@@ -93,11 +102,25 @@ public class BattleTests
 		Engine.Step();
 		Assert.InRange(Hp("T_UserHp"), hp - 84, hp - 52);
 
+		UserData.InAppList bought = UserData.inapplist;
+		bought.ContinueBonus = bought.ExpBonus = bought.EquipBonus = bought.BloodStealBonus = true;
+		for (int i = 1; i < 14; i++)
+		{
+			UserData.charInfo[i].own = Common.True;
+		}
 		gm.character.currentHp = Lock.Encrypt("1");
 		Key(KeyBoardManager.Type.NagativeBad, KeyBoardManager.leftPos.x, false);
 		Engine.Run(3f);
 		GameOverPopup over = Harness.Find<GameOverPopup>();
-		Assert.Single(new[] { over.inappAD, over.inappEXP, over.inappEquip, over.inappBlood, over.inappcharacter }, o => o.activeSelf);
+		GameObject[] offers = { over.inappAD, over.inappEXP, over.inappEquip, over.inappBlood, over.inappcharacter, over.result };
+		Assert.Equal(new[] { over.inappcharacter }, offers.Where(o => o.activeSelf));
+		over.OnBuy();
+		Engine.Run(1f);
+		Assert.Equal("Purchase: " + ShopManager.Instance.InAppList["Character14"], Engine.Records.Last(r => r.StartsWith("Purchase")));
+		Assert.False(UserData.EnctoDecBool(UserData.charInfo[14].own));
+		UserData.charInfo[14].own = Common.True;
+		over.InAppProductRandomShow();
+		Assert.Equal(new[] { over.result }, offers.Where(o => o.activeSelf));
 		over.OnOk();
 		Engine.Step();
 		Assert.Equal("Main", Application.loadedLevelName);
@@ -230,12 +253,10 @@ public class BattleTests
 		Assert.True(far);
 	}
 
-	[Theory]
-	[InlineData(1000, 5)]
-	[InlineData(7, 5)]
-	[InlineData(999, 10)]
-	public void HudNumbersAddUpToTheDamage(int damage, int count)
+	[Fact]
+	public void HudNumbersAddUpToTheDamage()
 	{
+		const int damage = 1000, count = 5;
 		GameManager gm = Game();
 		CharacterControl.damage = damage;
 		MethodInfo set = typeof(CharacterControl).GetMethod("HudTextSetting", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -28,11 +28,12 @@ public class CharacterTests
 		Assert.Equal("2", PlayerPrefs.GetString("selectCharacter").EncToDecInt().ToString());
 		Assert.Null(GameObject.Find("BT_Select"));
 
+		Engine.Seed(0);
 		Harness.Find<CharacterPopup>().OnOverCome();
 		Assert.Equal("50", Harness.Text("T_Gold"));
 		Assert.Equal("150", Harness.Text("T_Price"));
 		Assert.Equal(1, UserData.charInfo[2].overcome.TotalOverComeCount());
-		Assert.Contains("(+", Harness.Text("T_Dmg") + Harness.Text("T_Hp") + Harness.Text("T_Cri"));
+		Assert.Equal("165.0% [00ff00](+5)[-]", Harness.Text("T_Cp"));
 
 		Harness.Find<CharacterPopup>().OnOverCome();
 		Engine.Step();
@@ -44,8 +45,7 @@ public class CharacterTests
 
 	[Theory]
 	[InlineData(0, 0, 0, 0, 0, 100, 0, 0, 0, 0, 0)]
-	[InlineData(3, 2, 1, 1, 1, 500, 45, 250, 2, 5, 1)]
-	[InlineData(1, 0, 2, 3, 4, 600, 10, 0, 4, 15, 4)]
+	[InlineData(3, 2, 1, 4, 5, 850, 45, 250, 2, 20, 5)]
 	public void OvercomePriceAndBonuses(int atk, int hp, int cri, int cp, int evs, int price, int bAtk, int bHp, int bCri, int bCp, int bEvs)
 	{
 		Harness.Start();

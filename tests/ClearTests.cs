@@ -71,22 +71,41 @@ public class ClearTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Theory]
-	[InlineData(false, 0, false, 0, 10, 5, 0)]
-	[InlineData(true, 0, false, 0, 20, 5, 1)]
-	[InlineData(false, 1, true, 95, 105, 20, 1)]
-	public void ClearRewardsAndLevelsGained(bool expBonus, int artifacts, bool comboFinish, int startExp, int exp, int gold, int levels)
+	[Fact]
+	public void TheStoryBossEndsInTheEndingThenMain()
 	{
-		GameManager gm = BattleTests.Game(1);
+		GameManager gm = BattleTests.Game(20);
+		gm.Stage = 5;
+		MonsterData.StageSetting();
+		Engine.Step();
+		Kill(gm);
+		Harness.Find<TreasurePopup>().OnBack();
+		Engine.Step();
+		Assert.True(UserData.BossClear);
+		Assert.Equal(Localization.Get("talkEnding0"), Harness.Text("T_Talk"));
+		Engine.Run(5.1f);
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Theory]
+	[InlineData(false, 0, false, 1, 10, 5, 0)]
+	[InlineData(true, 0, false, 1, 20, 5, 1)]
+	[InlineData(false, 1, true, 2, 168, 96, 2)]
+	public void ClearRewardsAndLevelsGained(bool expBonus, int artifacts, bool comboFinish, int chapter, int exp, int gold, int levels)
+	{
+		GameManager gm = BattleTests.Game(chapter);
 		UserData.inapplist.ExpBonus = expBonus;
 		UserData.ArtifactCount = artifacts;
 		GameManager.gameResultSystem.comboFinish = comboFinish;
-		UserData.charInfo[0].exp = Lock.Encrypt(startExp + "");
 		GameManager.gameResultSystem.StageClear();
 		Assert.Equal(exp, UserData.charInfo[0].exp.EncToDecInt());
 		Assert.Equal(gold, UserData.UserGold);
+		Assert.Equal(levels, UserData.UserLevelExpDemandExp()[0] - 1);
 		Assert.Equal(levels == 0 ? 1 : levels, StatPointPopup.levelupCount.EncToDecInt());
-		Assert.Equal(1, UserData.UserBestStage);
+		Assert.Equal(MonsterData.Level.EncToDecInt(), UserData.UserBestStage);
+		Engine.Run(1.1f);
+		Assert.Equal(levels > 0, Harness.Find<StatPointPopup>() != null);
 	}
 
 	static string[] Choices()

@@ -86,6 +86,7 @@ public class GachaTests
 		Harness.StartMain();
 		UserData.charInfo[1].own = Common.True;
 		UserData.charInfo[2].own = Common.True;
+		UserData.charInfo[1].overcome.cp = UserData.charInfo[2].overcome.cp = Lock.Encrypt("1");
 		UserData.UserGold = 500;
 		Harness.Find<MainManager>().OnGacha();
 		Engine.Run(2.1f);
@@ -95,6 +96,7 @@ public class GachaTests
 		Assert.Null(Harness.Find<GachaControl>());
 		Assert.Equal(Localization.Get("characterlevelup"), Harness.Text("T_BottomNew"));
 		Assert.Equal("LV.2", Harness.Text("T_Level"));
+		Assert.Equal(UserData.GetCp(hero).ToString("f1") + "% [00ff00](+5)[-]", Harness.Text("T_Cp"));
 		Assert.Equal(1, UserData.charInfo[hero].MinAtk(false));
 		Assert.Equal(1, UserData.charInfo[hero].Hp(false));
 		Assert.True(MainManager.ButtonSwitch);

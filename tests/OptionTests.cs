@@ -60,20 +60,27 @@ public class OptionTests
 		Harness.StartMain();
 		Application.LoadLevel("Game");
 		Engine.Run(1);
+		Flip("TG_Auto");
+		Assert.True(InAppAutoPopup.popup);
+		Assert.False(UserData.Auto || GameManager.instance.tg_auto.value);
+		Object.Destroy(InAppAutoPopup.popup);
 		GameManager.instance.OnOption();
 		Engine.Step();
 		Assert.False(Harness.Find<OptionPopup>().tg_Auto.enabled);
 		Harness.Find<OptionPopup>().OnClose();
 		UserData.InAppAuto = true;
+		Flip("TG_Auto");
+		Assert.True(UserData.Auto);
+		Assert.False(InAppAutoPopup.popup);
 
 		GameManager.instance.OnOption();
 		Engine.Step();
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(Harness.Find<OptionPopup>().tg_Auto.enabled);
-		Flip("TG_OptionAuto");
 		Assert.Equal("ON", Harness.Text("T_Auto"));
-		Assert.True(UserData.Auto);
-		Assert.True(GameManager.instance.tg_auto.value);
+		Flip("TG_OptionAuto");
+		Assert.Equal("OFF", Harness.Text("T_Auto"));
+		Assert.False(UserData.Auto || GameManager.instance.tg_auto.value);
 
 		Harness.Find<OptionPopup>().OnQuit();
 		Engine.Step();

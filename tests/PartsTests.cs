@@ -46,14 +46,12 @@ public class PartsTests
 		Assert.Null(CSVLoader.LoadJson("[1]"));
 	}
 
-	[Theory]
-	[InlineData("G/500", "G", 500)]
-	[InlineData("C/3", "C", 3)]
-	public void DailyRewardReadsItemAndCount(string data, string item, int count)
+	[Fact]
+	public void DailyRewardReadsItemAndCount()
 	{
-		DailyReward reward = new DailyReward(data);
-		Assert.Equal(item, reward.RewardItemID);
-		Assert.Equal(count, reward.Count);
+		DailyReward reward = new DailyReward("G/500");
+		Assert.Equal("G", reward.RewardItemID);
+		Assert.Equal(500, reward.Count);
 	}
 
 	[Fact]

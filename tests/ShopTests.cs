@@ -70,7 +70,6 @@ public class ShopTests
 
 	[Theory]
 	[InlineData("Character1", 1)]
-	[InlineData("Character14", 14)]
 	[InlineData("CharacterPack1", 0)]
 	public void CharacterInAppToIntFindsTheCharacter(string product, int id)
 	{

@@ -31,6 +31,11 @@ public class StartTests
 		Assert.Equal("200", Harness.Text("T_Gold"));
 		Assert.Equal("1", PlayerPrefs.GetString("DailyCount"));
 
+		Application.LoadLevel("Main");
+		Engine.Run(1);
+		Assert.Equal("200", Harness.Text("T_Gold"));
+		Assert.Equal("1", PlayerPrefs.GetString("DailyCount"));
+
 		Restart();
 		Assert.Equal("200", Harness.Text("T_Gold"));
 		Assert.Equal("1", PlayerPrefs.GetString("DailyCount"));
