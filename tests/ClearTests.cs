@@ -44,11 +44,7 @@ public class ClearTests
 	[Fact]
 	public void ABossGivesTreasureShareTalkAndChapterClearThenTheNextChapter()
 	{
-		GameManager gm = BattleTests.Play(1);
-		gm.Stage = 5;
-		MonsterData.StageSetting();
-		Engine.Step();
-		Kill(gm);
+		BossDown(BattleTests.Play(1));
 		Assert.Equal(Localization.Get("equipitem1"), Harness.Text("T_Name"));
 		Assert.Equal(5, UserData.equipItem.MinAtk(false));
 		Assert.Equal(2, UserData.UserChapter);
@@ -71,14 +67,19 @@ public class ClearTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void TheStoryBossEndsInTheEndingThenMain()
+	// The chapter's last stage (its boss), fought and won.
+	static void BossDown(GameManager gm)
 	{
-		GameManager gm = BattleTests.Game(20);
 		gm.Stage = 5;
 		MonsterData.StageSetting();
 		Engine.Step();
 		Kill(gm);
+	}
+
+	[Fact]
+	public void TheStoryBossEndsInTheEndingThenMain()
+	{
+		BossDown(BattleTests.Game(20));
 		Harness.Find<TreasurePopup>().OnBack();
 		Engine.Step();
 		Assert.True(UserData.BossClear);
