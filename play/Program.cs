@@ -62,7 +62,7 @@ public static class Program
 		string methodName = handler.Substring(dot + 1);
 		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
 		Object target = type == null ? null : Object.FindObjectOfType(type);
-		MethodInfo method = type == null ? null : type.GetMethod(methodName);
+		MethodInfo method = type == null ? null : type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance);
 		if (!target || method == null)
 		{
 			Console.WriteLine("no active " + handler);

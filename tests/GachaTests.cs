@@ -28,6 +28,7 @@ public class GachaTests
 		Assert.Contains(hero, new[] { 1, 2 });
 		Assert.Equal(Localization.Get("characternew"), Harness.Text("T_BottomNew"));
 		Assert.Equal(Localization.Get("charname" + hero), Harness.Text("T_Name"));
+		Assert.True(Harness.Find<SoloCharacterPopup>().character.GetComponent<CharacterControl>());
 		Assert.Equal(3, PlayerPrefs.GetString("charInfo").Split(Common.True).Length);
 		Assert.Equal(1, UserData.GachaCount);
 		Assert.Empty(Engine.Errors);

@@ -11,6 +11,7 @@ public class OptionTests
 		Engine.Step();
 		Assert.Equal(0, Time.timeScale);
 		OptionPopup option = Harness.Find<OptionPopup>();
+		Assert.False(option.tg_Auto.enabled);
 		Flip("TG_Korea");
 		Flip("TG_SFX");
 		Assert.Equal("OFF", Harness.Text("T_SFX"));

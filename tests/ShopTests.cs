@@ -15,6 +15,7 @@ public class ShopTests
 		Harness.Find<MainManager>().OnShop();
 		Engine.Step();
 		ShopPopup shop = Harness.Find<ShopPopup>();
+		Assert.EndsWith(Localization.Get("goldpurchase1info"), Harness.Text("T_GoldInfo"));
 		Flip("TG_ItemTab");
 		Assert.Equal(Localization.Get("inappEquip"), Harness.Text("T_ItemTitle"));
 		shop.OnPurchase();

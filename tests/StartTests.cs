@@ -8,9 +8,12 @@ public class StartTests
 	public void IntroShowsTheWarningThenMainShowsTheGold()
 	{
 		Harness.Start();
+		PlayerPrefs.SetString("Language", "Japanese");
+		Engine.Reset(Engine.PersistentDataPath);
+		Engine.LoadScene("Intro");
 		Engine.Step();
 		Assert.Equal("Intro", Application.loadedLevelName);
-		Assert.Equal(Localization.Get("warningnotsave"), Harness.Text("T_WarningInfo"));
+		Assert.Equal("Progress is kept on this device only.", Harness.Text("T_WarningInfo"));
 		Assert.Equal(Engine.ApplicationIdentifier, Common.packageName);
 		Assert.NotNull(UserData.time);
 		UserData.UserGold = 1234;

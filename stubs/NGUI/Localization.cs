@@ -30,9 +30,10 @@ public static class Localization
 	public static string Get(string key)
 	{
 		if (texts == null) Load();
-		int col = Array.IndexOf(languages, language);
+		// A language without a column shows the file's first language.
+		int col = Math.Max(Array.IndexOf(languages, language), 1);
 		string[] row;
-		return col > 0 && key != null && texts.TryGetValue(key, out row) && col < row.Length && row[col] != "" ? row[col] : key;
+		return key != null && texts.TryGetValue(key, out row) && col < row.Length && row[col] != "" ? row[col] : key;
 	}
 
 	// Resources/Localization.txt: header "KEY,English,Korean", then a row a key.

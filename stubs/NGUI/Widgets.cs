@@ -70,6 +70,12 @@ public class UIToggle : UIWidgetContainer
 
 	public bool value { get { return isSet ? isOn : startsActive; } set { Set(value, true); } }
 
+	// As NGUI, a toggle announces its starting state when it starts: one that starts on runs its handlers.
+	void Start()
+	{
+		if (!isSet && startsActive) EventDelegate.Execute(this, onChange, true);
+	}
+
 	public void Set(bool state, bool notify)
 	{
 		if (value == state) return;
@@ -80,6 +86,25 @@ public class UIToggle : UIWidgetContainer
 		isOn = state;
 		isSet = true;
 		if (notify) EventDelegate.Execute(this, onChange, state);
+	}
+}
+
+// NGUI's scale tween: once started it scales its object from `from` to `to` over `duration` seconds of game time,
+// then runs its onFinished handlers.
+public class TweenScale : MonoBehaviour
+{
+	public Vector3 from, to = Vector3.one;
+	public float duration = 1f;
+	public string[] onFinished;
+	float factor;
+
+	void Update()
+	{
+		factor = Math.Min(1f, factor + Time.deltaTime / duration);
+		transform.localScale = from + (to - from) * factor;
+		if (factor < 1f) return;
+		enabled = false;
+		EventDelegate.Execute(this, onFinished, null);
 	}
 }
 
