@@ -157,9 +157,9 @@ public class GachaControl : MonoBehaviour
         else
         {
             UserData.charInfo[index].own = Common.True;
-            UserData.ClassDataSave<UserData.CharacterInfo[]>(UserData.charInfo, "charInfo");
             already = Common.False;
         }
+        UserData.ClassDataSave<UserData.CharacterInfo[]>(UserData.charInfo, "charInfo");
         AchievementManager.SubmitCharacter();
         select = Lock.Encrypt("" + index);
         product = "char";

@@ -102,7 +102,8 @@ public class GameOverPopup : MonoBehaviour
 			}
 			RaidData.EnableChar[c] = Lock.Encrypt("false");
 			raidSelectChar = c;
-			UserData.SelectCharacter = c;
+			// The stand-in hero is not saved: the player's own pick stays in the save.
+			UserData.selectCharacter = Lock.Encrypt(c.ToString());
 			RaidData.CharacterChange();
 			RaidData.EnableCount--;
 

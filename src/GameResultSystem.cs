@@ -9,7 +9,9 @@ public class GameResultSystem : MonoBehaviour
 	public GameObject gameoverpopup;
 	public TalkControl talk;
 
-	bool levelUp = false, bossCleared = false, over = false;
+	// Kept across games: levels whose run never comes (a chapter's end, the story's end) wait for the next clear.
+	static bool levelUp = false;
+	bool bossCleared = false, over = false;
 	MonsterControl cleared;
 
 	public void StageClear()
@@ -98,9 +100,9 @@ public class GameResultSystem : MonoBehaviour
 			SoundManager.PlaySFX("GameClear");
 			Common.PopupCreate("Popup_Treasure").GetComponent<TreasurePopup>().Init(treasure, item, chapter);
 		}
-		else if (chapter > 10 && Random.Range(0, 100) < 30)
+		else if (chapter > 10 && chapter < 21 && Random.Range(0, 100) < 30)
 		{
-			// Abyss stages now and then drop a power stone worth the stone row's amount.
+			// Abyss stages (not the deep abyss, where every stage is a boss stage) now and then drop a power stone worth the stone row's amount.
 			PowerStoneControl stone = PoolManager.Pools["Effect"].Spawn("PowerStone", pos, Quaternion.identity).GetComponent<PowerStoneControl>();
 			stone.CurrentChapter = chapter;
 			stone.Amount = MonsterData.DropItem[0][3];

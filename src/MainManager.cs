@@ -22,6 +22,12 @@ public class MainManager : MonoBehaviour
 	void Start()
 	{
 		Refresh();
+		// After a raid the player's own pick comes back from the save (a raid's stand-in heroes are not saved).
+		if (RaidData.RaidBattle)
+		{
+			UserData.selectCharacter = Common.Zero;
+			UserData.DataLoad(ref UserData.selectCharacter, "selectCharacter");
+		}
 
 		if (situ >= HelpPopup.Situation.Raid1Clear)
 		{

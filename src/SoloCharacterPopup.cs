@@ -107,5 +107,6 @@ public class SoloCharacterPopup : MonoBehaviour {
 
         UserData.EncPlus(ref UserData.charInfo[select].minAtk, 1);
         UserData.EncPlus(ref UserData.charInfo[select].hp, 1);
+        UserData.ClassDataSave(UserData.charInfo, "charInfo");
     }
 }

@@ -86,6 +86,14 @@ public class ClearTests
 		Assert.Equal(Localization.Get("talkEnding0"), Harness.Text("T_Talk"));
 		Engine.Run(5.1f);
 		Assert.Equal("Main", Application.loadedLevelName);
+
+		// The kill's levels get their choices at the next clear.
+		GameManager.SelectChapter = 1;
+		Application.LoadLevel("Game");
+		Engine.Run(0.1f);
+		GameManager.gameResultSystem.StageClear();
+		Engine.Run(1.1f);
+		Assert.True(Harness.Find<StatPointPopup>());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -166,6 +174,13 @@ public class ClearTests
 		Harness.Find<TreasurePopup>().OnBack();
 		Engine.Run(2f);
 		Assert.Equal(2, gm.Stage);
+
+		// The deep abyss drops none (seed 1 rolls a stone in the abyss).
+		BattleTests.Game(21);
+		Engine.Seed(1);
+		GameManager.gameResultSystem.StageClear();
+		Engine.Run(2.5f);
+		Assert.Null(Harness.Find<PowerStoneControl>());
 	}
 
 	[Theory]

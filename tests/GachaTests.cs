@@ -100,6 +100,7 @@ public class GachaTests
 		Assert.Equal(UserData.GetCp(hero).ToString("f1") + "% [00ff00](+5)[-]", Harness.Text("T_Cp"));
 		Assert.Equal(1, UserData.charInfo[hero].MinAtk(false));
 		Assert.Equal(1, UserData.charInfo[hero].Hp(false));
+		Assert.Equal(JsonFx.Json.JsonWriter.Serialize(UserData.charInfo), PlayerPrefs.GetString("charInfo"));
 		Assert.True(MainManager.ButtonSwitch);
 		Assert.Empty(Engine.Errors);
 	}

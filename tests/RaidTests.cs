@@ -182,5 +182,8 @@ public class RaidTests
 		Engine.Run(12);
 		Assert.True(Harness.Find<GameOverPopup>().inappraid.activeSelf);
 		Assert.False(Harness.Find<GameOverPopup>().raid.activeSelf);
+		Harness.Find<GameOverPopup>().OnOk();
+		Engine.Run(0.1f);
+		Assert.Equal(0, UserData.SelectCharacter);
 	}
 }
