@@ -90,6 +90,7 @@ public static class Scenes
 		GameObject gmObject = Make("GameManager");
 		gmObject.AddComponent<GameResultSystem>();
 		gmObject.AddComponent<TestMode>().enabled = false;
+		gmObject.AddComponent<TutoControl>();
 		GameManager gm = gmObject.AddComponent<GameManager>();
 		gm.camera = Add<Camera>("Main Camera");
 		gm.camera.transform.position = new Vector3(0, 0, -5);

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Popup_Character: the stats of the character browsed by selectCharacterScrolling, its selection and limit overcome.
+/// <summary>
+/// Popup_Character: the stats of the character browsed by selectCharacterScrolling, its selection and limit overcome.
+/// </summary>
 public class CharacterPopup : MonoBehaviour
 {
 	public static GameObject popup;

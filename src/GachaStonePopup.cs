@@ -1,7 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Popup_GachaStone: the stones drawn go into the equipment.
+/// <summary>
+/// Popup_GachaStone: the stones drawn go into the equipment.
+/// </summary>
 public class GachaStonePopup : MonoBehaviour
 {
 	public enum Path
@@ -29,7 +31,7 @@ public class GachaStonePopup : MonoBehaviour
 		for (int i = 0; i < type.Count; i++)
 		{
 			string stat = type[i].ToString().ToLower();
-			int amount = int.Parse((items.Find(row => row[1] == stat) ?? items[0])[3]);
+			int amount = int.Parse(items.Find(row => row[1] == stat)[3]);
 
 			if (type[i] == Type.MINATK)
 			{

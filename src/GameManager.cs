@@ -42,10 +42,6 @@ public class GameManager : MonoBehaviour
 		instance = this;
 		gameResultSystem = GetComponent<GameResultSystem>();
 		LoopSound = gameObject;
-		if (!GetComponent<TutoControl>())
-		{
-			gameObject.AddComponent<TutoControl>();
-		}
 
 		if (MonsterData.DB.Count == 0)
 		{

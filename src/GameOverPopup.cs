@@ -20,14 +20,13 @@ public class GameOverPopup : MonoBehaviour
 			}
 			raid.SetActive(RaidData.EnableCount > 0);
 			inappraid.SetActive(RaidData.EnableCount <= 0);
-			InAppItem = Lock.Encrypt("RaidOneMore");
 		}
 		else
 		{
 			raid.SetActive(false);
 			inappraid.SetActive(false);
-			InAppProductRandomShow();
 		}
+		InAppProductRandomShow();
 	}
 
 	public void InAppProductRandomShow()

@@ -83,8 +83,7 @@ public class GameResultSystem : MonoBehaviour
 			yield return new WaitForSeconds(0.8f);
 			treasure = t.gameObject;
 			treasure.GetComponent<Rigidbody2D>().isKinematic = true;
-			int item = chapter < MonsterData.DropItem.Count ? chapter : MonsterData.DropItem.Count - 1;
-			string[] row = MonsterData.DropItem[item];
+			string[] row = MonsterData.DropItem[chapter];
 			int amount = int.Parse(row[3]);
 			switch (row[1].Trim())
 			{
@@ -98,7 +97,7 @@ public class GameResultSystem : MonoBehaviour
 			UserData.ClassDataSave(UserData.equipItem, "equipItem");
 			gm.character.Init();
 			SoundManager.PlaySFX("GameClear");
-			Common.PopupCreate("Popup_Treasure").GetComponent<TreasurePopup>().Init(treasure, item, chapter);
+			Common.PopupCreate("Popup_Treasure").GetComponent<TreasurePopup>().Init(treasure, chapter, chapter);
 		}
 		else if (chapter > 10 && chapter < 21 && Random.Range(0, 100) < 30)
 		{

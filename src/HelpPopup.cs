@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Situations handed between scenes through MainManager.situ; the names also make localization keys.
+/// <summary>
+/// Situations handed between scenes through MainManager.situ; the names also make localization keys.
+/// </summary>
 public class HelpPopup
 {
 	public enum Situation

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Popup_InAppAuto: the offer of the auto-play purchase.
+/// <summary>
+/// Popup_InAppAuto: the offer of the auto-play purchase.
+/// </summary>
 public class InAppAutoPopup : MonoBehaviour
 {
 	public static GameObject popup;

@@ -2,7 +2,9 @@ using UnityEngine;
 using System;
 using System.Text;
 
-// Keeps values unreadable in memory and in saves: XOR with a fixed key, then Base64.
+/// <summary>
+/// Keeps values unreadable in memory and in saves: XOR with a fixed key, then Base64.
+/// </summary>
 public static class Lock
 {
 	const string key = "k7#Qz!p9Lw";

@@ -1,7 +1,9 @@
 using UnityEngine;
 using System;
 
-// The Main scene's controller: the gold label, the popups of the main screen's buttons and the daily reward.
+/// <summary>
+/// The Main scene's controller: the gold label, the popups of the main screen's buttons and the daily reward.
+/// </summary>
 public class MainManager : MonoBehaviour
 {
 	public static MainManager instance;
@@ -35,7 +37,7 @@ public class MainManager : MonoBehaviour
 		}
 
 		// A new calendar day since the last play gives the daily reward, once.
-		if (UserData.time != null && Convert.ToDateTime(Lock.Decrypt(UserData.time)).Date != Convert.ToDateTime(Lock.Decrypt(UserData.currentTime)).Date)
+		if (Convert.ToDateTime(Lock.Decrypt(UserData.time)).Date != Convert.ToDateTime(Lock.Decrypt(UserData.currentTime)).Date)
 		{
 			new DailyAttendance().DailyReward();
 			UserData.time = UserData.currentTime;

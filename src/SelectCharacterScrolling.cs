@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// The character browsed in Popup_Character (starts at the selected one).
+/// <summary>
+/// The character browsed in Popup_Character (starts at the selected one).
+/// </summary>
 public class SelectCharacterScrolling : MonoBehaviour
 {
 	public int index;

@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using JsonFx.Json;
 
-// The player's saved data, the character tables and the helpers for enciphered values.
+/// <summary>
+/// The player's saved data, the character tables and the helpers for enciphered values.
+/// </summary>
 public static class UserData
 {
 	[Serializable]

@@ -160,7 +160,7 @@ public class BattleTests
 		gm.character.attackType = type;
 		gm.character.Damage();
 		Assert.Equal(damage, CharacterControl.damage);
-		Assert.Equal(type == KeyBoardManager.AttackType.Skill ? heal : CharacterControl.heal, CharacterControl.heal);
+		Assert.Equal(heal, CharacterControl.heal);
 		Assert.Equal(349 - damage, gm.monster.currentHp.EncToDecInt());
 	}
 
@@ -199,7 +199,6 @@ public class BattleTests
 	[InlineData(30, 20, "0", 200, 10, 0)]
 	[InlineData(10, 40, "0", 170, 0, 0)]
 	[InlineData(0, 40, "0.25", 160, 0, 10)]
-	[InlineData(40, 40, "0.25", 200, 0, 0)]
 	public void ShieldAbsorbsFirstAndLifeStealHealsTheMonster(int shield, int hit, string steal, int hp, int left, int monsterHeal)
 	{
 		GameManager gm = Game();

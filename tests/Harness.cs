@@ -16,6 +16,11 @@ public static class Harness
 		Engine.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
 		Engine.ResetStatics(typeof(GameManager).Assembly, typeof(Lock), typeof(Common));
 		Scenes.Register();
+		if (scene != "Intro")
+		{
+			// The game starts at the Intro, which sets the play time: a test that starts elsewhere does that first.
+			UserData.SetTime();
+		}
 		Engine.LoadScene(scene);
 	}
 

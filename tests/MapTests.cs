@@ -70,12 +70,12 @@ public class MapTests
 	{
 		Harness.Start("Game");
 		Material bg = GameObject.Find("BG").GetComponent<Renderer>().material;
-		Engine.Run(1);
-		Assert.Equal(0.2f, bg.mainTextureOffset.x, 3);
-		Engine.Run(5);
-		Assert.Equal(0.2f, bg.mainTextureOffset.x, 3);
+		Engine.Run(3.5f);
+		Assert.Equal(0.7f, bg.mainTextureOffset.x, 3);
+		Engine.Run(2);
+		Assert.Equal(0.1f, bg.mainTextureOffset.x, 3);
 		Time.timeScale = 0;
 		Engine.Run(1);
-		Assert.Equal(0.2f, bg.mainTextureOffset.x, 3);
+		Assert.Equal(0.1f, bg.mainTextureOffset.x, 3);
 	}
 }

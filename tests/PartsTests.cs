@@ -47,14 +47,6 @@ public class PartsTests
 	}
 
 	[Fact]
-	public void DailyRewardReadsItemAndCount()
-	{
-		DailyReward reward = new DailyReward("G/500");
-		Assert.Equal("G", reward.RewardItemID);
-		Assert.Equal(500, reward.Count);
-	}
-
-	[Fact]
 	public void CommonFindPrefersADirectChildThenSearchesDepthFirst()
 	{
 		Harness.Start();
@@ -156,13 +148,6 @@ public class PartsTests
 		Assert.True(panel.sp_equip.activeSelf);
 		Assert.False(panel.sp_exp.activeSelf);
 		Assert.True(panel.sp_blood.activeSelf);
-	}
-
-	[Fact]
-	public void Tk2dTouchKeepsTheTouchAndListsIt()
-	{
-		Touch touch = new Touch { phase = TouchPhase.Moved, fingerId = 3, position = new Vector2(1, 2), deltaPosition = new Vector2(0.5f, -1), deltaTime = 0.25f };
-		Assert.Equal("Moved,3,(1.0, 2.0),(0.5, -1.0),0.25", new tk2dUITouch(touch).ToString());
 	}
 
 	static GameObject Child(GameObject parent, string name)

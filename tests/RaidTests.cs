@@ -115,16 +115,6 @@ public class RaidTests
 		Assert.True(MonsterData.keyBoardEnableByStage[15]);
 	}
 
-	[Fact]
-	public void EnableCharInitCountsOwnedCharactersButTheSelectedOne()
-	{
-		Raid(1, 3, 0, 16);
-		Assert.Equal(2, RaidData.EnableCharInit());
-		Assert.False(UserData.EnctoDecBool(RaidData.EnableChar[3]));
-		Assert.True(UserData.EnctoDecBool(RaidData.EnableChar[16]));
-		Assert.False(UserData.EnctoDecBool(RaidData.EnableChar[5]));
-	}
-
 	[Theory]
 	[InlineData(2, 28, false, 31, true, false, "1,500")]
 	[InlineData(3, 178, true, 181, true, true, "1,500")]

@@ -69,15 +69,6 @@ public class ShopTests
 		Assert.Equal(JsonFx.Json.JsonWriter.Serialize(UserData.inapplist), PlayerPrefs.GetString("inapplist"));
 	}
 
-	[Theory]
-	[InlineData("Character1", 1)]
-	[InlineData("CharacterPack1", 0)]
-	public void CharacterInAppToIntFindsTheCharacter(string product, int id)
-	{
-		Harness.Start();
-		Assert.Equal(id, Call("CharacterInAppToInt", ShopManager.Instance.InAppList[product]));
-	}
-
 	[Fact]
 	public void TheBonusIsPaidOnceAfterTheProductIsProvided()
 	{

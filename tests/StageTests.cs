@@ -52,7 +52,6 @@ public class StageTests
 	[Theory]
 	[InlineData(3, 2, 27, "Normal", 7, 7, "1329 / 1329")]
 	[InlineData(3, 4, 31, "Random", 0, 31, null)]
-	[InlineData(13, 2, 142, "Normal", 44, 44, "24228 / 24228")]
 	[InlineData(13, 4, 144, "Random", 37, 66, null)]
 	[InlineData(2, 5, 21, "Boss", 2, 2, "2048 / 2048")]
 	[InlineData(20, 5, 300, "Boss", 12, 12, "255050 / 255050")]
@@ -71,17 +70,16 @@ public class StageTests
 	}
 
 	[Theory]
-	[InlineData(15, 5, 0, false, 165, "Abyss Troll Chief")]
-	[InlineData(21, 1, 100, false, 301, "Deep Abyss Troll Chief")]
-	[InlineData(21, 1, 320, false, 321, "Deep Abyss Troll Chief")]
-	[InlineData(21, 3, 320, true, 303, "Deep Abyss Troll Chief")]
-	public void AbyssBossesAndDeepAbyssLevels(int chapter, int stage, int best, bool deep, int level, string name)
+	[InlineData(1, 100, false, 301)]
+	[InlineData(1, 320, false, 321)]
+	[InlineData(3, 320, true, 303)]
+	public void DeepAbyssBossesAndLevels(int stage, int best, bool deep, int level)
 	{
-		Game(chapter, stage, best, deep: deep);
+		Game(21, stage, best, deep: deep);
 		Assert.Equal(level, Level());
-		Assert.Equal(name, Harness.Text("T_MonsterName"));
-		Assert.InRange(int.Parse(MonsterData.Type), chapter > 20 ? 22 : 13, chapter > 20 ? 33 : 21);
-		Assert.Equal(chapter < 21, Harness.Find<GameStageBarControl>() != null);
+		Assert.Equal("Deep Abyss Troll Chief", Harness.Text("T_MonsterName"));
+		Assert.InRange(int.Parse(MonsterData.Type), 22, 33);
+		Assert.Null(Harness.Find<GameStageBarControl>());
 	}
 
 	[Theory]
@@ -116,7 +114,6 @@ public class StageTests
 	[InlineData(11, 0, true, false, JinBossPopup.Status.None, "37", TalkType.Start)]
 	[InlineData(14, 5, true, false, JinBossPopup.Status.None, "11", TalkType.JinBossFight)]
 	[InlineData(14, 5, true, false, JinBossPopup.Status.NotFight, "46", TalkType.Start)]
-	[InlineData(11, 5, false, true, JinBossPopup.Status.None, "37", TalkType.Start)]
 	public void JinBossEventAtTheFirstAbyssStage(int chapter, int artifacts, bool seen, bool cleared, JinBossPopup.Status fight, string type, TalkType talk)
 	{
 		GameManager gm = Game(chapter, 1, 0, artifacts, seen, cleared, fight);

@@ -1,5 +1,4 @@
 // Stand-in for Stan's Assets Android Native: event dispatcher, singletons, package info and native dialogs.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnionAssets.FLE
@@ -8,12 +7,9 @@ namespace UnionAssets.FLE
 
 	public class EventDispatcher : MonoBehaviour
 	{
-		internal Dictionary<string, EventHandlerFunction> listeners = new Dictionary<string, EventHandlerFunction>();
-
+		// The scripts only remove a listener and none adds one, so there is none to remove.
 		public void removeEventListener(string eventName, EventHandlerFunction handler)
 		{
-			EventHandlerFunction f;
-			if (listeners.TryGetValue(eventName, out f)) listeners[eventName] = f - handler;
 		}
 	}
 }

@@ -148,10 +148,7 @@ namespace DG.Tweening
 			{
 				if (t.killed || !Equals(t.id, targetOrId)) continue;
 				n++;
-				t.killed = !complete;
-				if (!complete) continue;
-				t.loops = Math.Max(t.loops, 1);
-				t.Step(t.delay + t.duration * t.loops + 1);
+				t.killed = true;
 			}
 			return n;
 		}

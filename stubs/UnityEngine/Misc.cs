@@ -33,7 +33,6 @@ namespace UnityEngine
 	{
 		int w, h;
 		byte[] pixels;
-		internal byte[] uploaded;
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
@@ -49,8 +48,8 @@ namespace UnityEngine
 			for (int y = 0; y < Math.Min((int)source.height, Math.Min(Screen.height - (int)source.y, h - destY)); y++) Array.Clear(pixels, ((destY + y) * w + destX) * 3, cw * 3);
 		}
 
-		// There is no GPU: the stand-in keeps the uploaded copy.
-		public void Apply() => uploaded = (byte[])pixels.Clone();
+		// There is no GPU to upload to: EncodeToPNG reads the pixels themselves.
+		public void Apply() { }
 
 		public byte[] EncodeToPNG()
 		{
