@@ -101,7 +101,8 @@ public class GameResultSystem : MonoBehaviour
 		}
 		else if (chapter > 10 && chapter < 21 && Random.Range(0, 100) < 30)
 		{
-			// Abyss stages (not the deep abyss, where every stage is a boss stage) now and then drop a power stone worth the stone row's amount.
+			// Abyss stages (not the deep abyss, where every stage is a boss stage) now and then drop a power stone worth
+			// the stone row's amount.
 			PowerStoneControl stone = PoolManager.Pools["Effect"].Spawn("PowerStone", pos, Quaternion.identity).GetComponent<PowerStoneControl>();
 			stone.CurrentChapter = chapter;
 			stone.Amount = MonsterData.DropItem[0][3];

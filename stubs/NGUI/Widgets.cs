@@ -89,11 +89,10 @@ public class UIToggle : UIWidgetContainer
 	}
 }
 
-// NGUI's scale tween: once started it scales its object from `from` to `to` over `duration` seconds of game time,
-// then runs its onFinished handlers.
+// NGUI's scale tween, as a popup opens: once started it grows its object from nothing to full size over `duration`
+// seconds of game time, then runs its onFinished handlers.
 public class TweenScale : MonoBehaviour
 {
-	public Vector3 from, to = Vector3.one;
 	public float duration = 1f;
 	public string[] onFinished;
 	float factor;
@@ -101,7 +100,7 @@ public class TweenScale : MonoBehaviour
 	void Update()
 	{
 		factor = Math.Min(1f, factor + Time.deltaTime / duration);
-		transform.localScale = from + (to - from) * factor;
+		transform.localScale = Vector3.one * factor;
 		if (factor < 1f) return;
 		enabled = false;
 		EventDelegate.Execute(this, onFinished, null);
