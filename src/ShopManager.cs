@@ -32,6 +32,8 @@ public class ShopManager : MonoBehaviour
 
     public Dictionary<string, string> InAppList = new Dictionary<string, string>();
     public string GoldPrice = Lock.Encrypt("5000");
+    public string GoldPrice1 = Lock.Encrypt("12000");
+    public string GoldPrice2 = Lock.Encrypt("30000");
 
     string url = "https://receipts.example/admin/receiptverification.php";
 
@@ -53,6 +55,8 @@ public class ShopManager : MonoBehaviour
         InAppList.Add("Equip", "comboknights.2XEquipment".ToLower());
         InAppList.Add("CharacterPack1", "comboknights.CharacterPack1".ToLower());
         InAppList.Add("Gold", "comboknights.5000Gold".ToLower());
+        InAppList.Add("Gold_1", "comboknights.12000Gold".ToLower());
+        InAppList.Add("Gold_2", "comboknights.30000Gold".ToLower());
         InAppList.Add("RaidOneMore", "comboknights.RaidContinue".ToLower());
         InAppList.Add("Auto", "comboknights.AutoPlay".ToLower());
 
@@ -78,6 +82,8 @@ public class ShopManager : MonoBehaviour
         AddProduct(InAppList["BloodSteal"]);// 피 흡혈
         AddProduct(InAppList["CharacterPack1"]);
         AddProduct(InAppList["Gold"]);
+        AddProduct(InAppList["Gold_1"]);
+        AddProduct(InAppList["Gold_2"]);
         AddProduct(InAppList["RaidOneMore"]);
 
         AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;//구입상품 호출했을 때
@@ -226,7 +232,7 @@ public class ShopManager : MonoBehaviour
             if (CharacterPopup.popup)
                 CharacterPopup.popup.GetComponent<CharacterPopup>().CharacterInfoSetting();
         }
-        else if (instance.InAppList["Gold"] == productID)
+        else if (instance.InAppList["Gold"] == productID || instance.InAppList["Gold_1"] == productID || instance.InAppList["Gold_2"] == productID)
         {
             MainManager.Refresh();
         }
@@ -280,9 +286,9 @@ public class ShopManager : MonoBehaviour
             UserData.inapplist.EquipBonus = true;
         else if (product.Equals(instance.InAppList["BloodSteal"]))//blood steal
             UserData.inapplist.BloodStealBonus = true;
-        else if (product.Equals(instance.InAppList["Gold"]))
+        else if (product.Equals(instance.InAppList["Gold"]) || product.Equals(instance.InAppList["Gold_1"]) || product.Equals(instance.InAppList["Gold_2"]))
         {
-            UserData.UserGold += UserData.EncToDecInt(instance.GoldPrice);
+            UserData.UserGold += UserData.EncToDecInt(product.Equals(instance.InAppList["Gold"]) ? instance.GoldPrice : product.Equals(instance.InAppList["Gold_1"]) ? instance.GoldPrice1 : instance.GoldPrice2);
             if (GoldPopup.popup)
                 Destroy(GoldPopup.popup);
         }
@@ -363,7 +369,7 @@ public class ShopManager : MonoBehaviour
                         message = "purchasesuccess";
                         message1 = "successinfo";
 
-                        if (Lock.Decrypt(inappItem) == instance.InAppList["Gold"] || Lock.Decrypt(inappItem) == instance.InAppList["RaidOneMore"])//내부 재화는 사용해야함
+                        if (Lock.Decrypt(inappItem) == instance.InAppList["Gold"] || Lock.Decrypt(inappItem) == instance.InAppList["Gold_1"] || Lock.Decrypt(inappItem) == instance.InAppList["Gold_2"] || Lock.Decrypt(inappItem) == instance.InAppList["RaidOneMore"])//내부 재화는 사용해야함
                         {
                             SA_Singleton<AndroidInAppPurchaseManager>.instance.consume(Lock.Decrypt(inappItem));
                         }

@@ -52,6 +52,8 @@ public class ShopTests
 
 	[Theory]
 	[InlineData("Gold", "5000 10000000000000000 00000 0")]
+	[InlineData("Gold_1", "12000 10000000000000000 00000 0")]
+	[InlineData("Gold_2", "30000 10000000000000000 00000 0")]
 	[InlineData("Equip", "0 10000000000000000 10000 0")]
 	[InlineData("Exp", "0 10000000000000000 01000 0")]
 	[InlineData("BloodSteal", "0 10000000000000000 00100 0")]
@@ -65,6 +67,7 @@ public class ShopTests
 		Harness.Start();
 		ShopManager.ProductProvide(ShopManager.Instance.InAppList[product]);
 		Assert.Equal(after, State());
+		Assert.Equal(UserData.UserGold, UserData.EncToDecInt(PlayerPrefs.GetString("UserGold", Common.Zero)));
 		Assert.Equal(JsonFx.Json.JsonWriter.Serialize(UserData.charInfo), PlayerPrefs.GetString("charInfo"));
 		Assert.Equal(JsonFx.Json.JsonWriter.Serialize(UserData.inapplist), PlayerPrefs.GetString("inapplist"));
 	}
