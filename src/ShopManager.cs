@@ -32,8 +32,8 @@ public class ShopManager : MonoBehaviour
 
     public Dictionary<string, string> InAppList = new Dictionary<string, string>();
     public string GoldPrice = Lock.Encrypt("5000");
-    public string GoldPrice1 = Lock.Encrypt("12000");
-    public string GoldPrice2 = Lock.Encrypt("30000");
+    // The gold packs' SKUs and the gold each gives (enciphered).
+    Dictionary<string, string> goldPacks = new Dictionary<string, string>();
 
     string url = "https://receipts.example/admin/receiptverification.php";
 
@@ -64,6 +64,10 @@ public class ShopManager : MonoBehaviour
         {
             InAppList.Add("Character" + i, "comboknights." + charName[i].ToLower());
         }
+
+        goldPacks.Add(InAppList["Gold"], GoldPrice);
+        goldPacks.Add(InAppList["Gold_1"], Lock.Encrypt("12000"));
+        goldPacks.Add(InAppList["Gold_2"], Lock.Encrypt("30000"));
 
         instance = this;
         DontDestroyOnLoad(gameObject);
@@ -232,7 +236,7 @@ public class ShopManager : MonoBehaviour
             if (CharacterPopup.popup)
                 CharacterPopup.popup.GetComponent<CharacterPopup>().CharacterInfoSetting();
         }
-        else if (instance.InAppList["Gold"] == productID || instance.InAppList["Gold_1"] == productID || instance.InAppList["Gold_2"] == productID)
+        else if (instance.goldPacks.ContainsKey(productID))
         {
             MainManager.Refresh();
         }
@@ -286,9 +290,9 @@ public class ShopManager : MonoBehaviour
             UserData.inapplist.EquipBonus = true;
         else if (product.Equals(instance.InAppList["BloodSteal"]))//blood steal
             UserData.inapplist.BloodStealBonus = true;
-        else if (product.Equals(instance.InAppList["Gold"]) || product.Equals(instance.InAppList["Gold_1"]) || product.Equals(instance.InAppList["Gold_2"]))
+        else if (instance.goldPacks.ContainsKey(product))
         {
-            UserData.UserGold += UserData.EncToDecInt(product.Equals(instance.InAppList["Gold"]) ? instance.GoldPrice : product.Equals(instance.InAppList["Gold_1"]) ? instance.GoldPrice1 : instance.GoldPrice2);
+            UserData.UserGold += UserData.EncToDecInt(instance.goldPacks[product]);
             if (GoldPopup.popup)
                 Destroy(GoldPopup.popup);
         }
@@ -369,7 +373,7 @@ public class ShopManager : MonoBehaviour
                         message = "purchasesuccess";
                         message1 = "successinfo";
 
-                        if (Lock.Decrypt(inappItem) == instance.InAppList["Gold"] || Lock.Decrypt(inappItem) == instance.InAppList["Gold_1"] || Lock.Decrypt(inappItem) == instance.InAppList["Gold_2"] || Lock.Decrypt(inappItem) == instance.InAppList["RaidOneMore"])//내부 재화는 사용해야함
+                        if (instance.goldPacks.ContainsKey(Lock.Decrypt(inappItem)) || Lock.Decrypt(inappItem) == instance.InAppList["RaidOneMore"])//내부 재화는 사용해야함
                         {
                             SA_Singleton<AndroidInAppPurchaseManager>.instance.consume(Lock.Decrypt(inappItem));
                         }
