@@ -27,8 +27,8 @@ public class CSVLoader
         // 파일 읽기
         if (filePath == "")
         {
-            // binAsset is still null here, so an empty path throws before any parsing.
-            fulltext = binAsset.text;
+            // An empty path names no file, so the table is empty.
+            fulltext = "";
         }
         else
         { 
@@ -37,10 +37,12 @@ public class CSVLoader
             fulltext = binAsset.text; 
         }  
 
+        // Normalises line endings and trims first, as LoadSCVtoList does, so no cell keeps a '\r'
+        // and a trailing newline adds no row keyed by an empty string.
+        fulltext = fulltext.Replace( "\r\n", "\n" ).Trim();
+
         // 라인 단위로 분리
         string[] lines = fulltext.Split('\n');
-        // Lines are split on '\n' only, so "\r" stays on the last cell of each row, and a trailing
-        // newline yields a one-cell row keyed by an empty string.
         for (int i = 1; i < lines.Length; ++i)
         {
             data.Add(lines[i].Split(','));

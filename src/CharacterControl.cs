@@ -596,6 +596,7 @@ public class CharacterControl : MonoBehaviour
 		}
 		if(sumCurrentHp > sumMaxHp){
 			HpMax();
+			sumCurrentHp = sumMaxHp;
 		}
 		pb_hp.value = (float)sumCurrentHp/(float)sumMaxHp;
 

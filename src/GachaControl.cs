@@ -14,6 +14,9 @@ public class GachaControl : MonoBehaviour
     public static string gachaGold = Lock.Encrypt("500");
 
     string product = "";
+    // One generator for every draw: a fresh one, seeded by the clock, would give a reroll the same
+    // outcome again.
+    static System.Random ramdom = new System.Random();
     public GameObject castle, leftdoor, rightdoor, light, backlight;
     public tk2dSprite stone;
     GameObject character;
@@ -114,7 +117,6 @@ public class GachaControl : MonoBehaviour
         {
             sum = sum + UserData.EncToDecInt(UserData.gachaPB[i]);
         }
-        System.Random ramdom = new System.Random();
         // Next excludes sum, so get falls in 0..sum-1. If all weights are zero, get is 0, no slot
         // matches and product stays empty.
         get = ramdom.Next(0, sum);

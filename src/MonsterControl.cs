@@ -114,12 +114,14 @@ public class MonsterControl : MonoBehaviour
 
 		// Every finished animation except "Ending" falls back to a looping "Wait" at normal speed.
 		if (e.Data.ToString () == "END" && state.ToString () != "Ending") {
+			// The ended animation is read before the switch to "Wait" changes it.
+			bool death = state.ToString () == "Death";
 			spine.loop = true;
 			spine.timeScale = 1f;
 			spine.AnimationName = "Wait";
 
 			if (MonsterData.stageType == MonsterData.StageType.Boss && int.Parse (MonsterData.Type) > 9) {
-				if (state.ToString () == "Death") {
+				if (death) {
 					if (transform.GetChild (0)) {
 						transform.GetChild (0).gameObject.SetActive (false);
 					}

@@ -79,6 +79,8 @@ public	class	PotionControl : MonoBehaviour
 		GetComponent< tk2dSprite >().color = new Color(1, 1, 1, 1);
 		GetComponent<Rigidbody2D>().isKinematic = false;
 		SoundManager.StopSFXObject (GameManager.LoopSound);
+		// The despawn stops Increase, so the bar and label are set to the healed value here.
+		GameManager.instance.character.HpBarRefresh ();
 		PoolManager.Pools["Effect"].Despawn(transform);
 	}
 

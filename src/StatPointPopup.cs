@@ -252,12 +252,12 @@ public class StatPointPopup : MonoBehaviour {
         else if (stat == Stat.hp)
         {
 
-            // Stores the max hp before the increase so the character can react to the change; uses
-            // SelectCharacter, not m_Character.
+            // Stores the playing character's max hp before the increase so it can react to the
+            // change; a drawn character's hp leaves it unchanged.
             if (GameManager.instance)
             {
                 int tempHp = 0;
-                tempHp = UserData.EncToDecInt(UserData.charInfo[m_Character].hp); 
+                tempHp = UserData.EncToDecInt(UserData.charInfo[UserData.SelectCharacter].hp); 
                 int _Maxhp = UserData.GetHp(UserData.SelectCharacter, tempHp);
                 GameManager.instance.character.agoMaxHP = _Maxhp;
             }

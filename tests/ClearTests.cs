@@ -79,7 +79,10 @@ public class ClearTests
 	[Fact]
 	public void TheStoryBossEndsInTheEndingThenMain()
 	{
-		BossDown(BattleTests.Game(20));
+		GameManager gm = BattleTests.Game(20);
+		BossDown(gm);
+		// The boss's aura is hidden when its death ends.
+		Assert.False(gm.monster.transform.GetChild(0).gameObject.activeSelf);
 		Harness.Find<TreasurePopup>().OnBack();
 		Engine.Step();
 		Assert.True(UserData.BossClear);

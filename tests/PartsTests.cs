@@ -14,16 +14,21 @@ public class PartsTests
 		Dictionary<string, string[]> stages = CSVLoader.LoadCSV("StageDB");
 		Assert.Equal(Enumerable.Range(1, 10).Select(i => i.ToString()), stages.Keys);
 		Assert.Equal("1", stages["1"][0]);
+		Assert.Empty(CSVLoader.LoadCSV(""));
 
 		string file = Path.Combine(AppContext.BaseDirectory, "Resources", "PartsTestsTwice.csv");
+		string endings = Path.Combine(AppContext.BaseDirectory, "Resources", "PartsTestsEndings.csv");
 		File.WriteAllText(file, "key,value\na,1\na,2");
+		File.WriteAllText(endings, "key,value\r\na,1\r\nb,2\r\n");
 		try
 		{
 			Assert.Throws<ArgumentException>(() => CSVLoader.LoadCSV("PartsTestsTwice"));
+			Assert.Equal("a=1|b=2", string.Join("|", CSVLoader.LoadCSV("PartsTestsEndings").Select(row => row.Key + "=" + row.Value[1])));
 		}
 		finally
 		{
 			File.Delete(file);
+			File.Delete(endings);
 		}
 	}
 
