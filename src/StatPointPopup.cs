@@ -256,10 +256,7 @@ public class StatPointPopup : MonoBehaviour {
             // change; a drawn character's hp leaves it unchanged.
             if (GameManager.instance)
             {
-                int tempHp = 0;
-                tempHp = UserData.EncToDecInt(UserData.charInfo[UserData.SelectCharacter].hp); 
-                int _Maxhp = UserData.GetHp(UserData.SelectCharacter, tempHp);
-                GameManager.instance.character.agoMaxHP = _Maxhp;
+                GameManager.instance.character.agoMaxHP = UserData.GetHp();
             }
 
             // Hp leaves pos null, so End passes null to StatAnimation.
