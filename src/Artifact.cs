@@ -9,7 +9,7 @@ public class Artifact
     /// <summary>
     /// Bonuses grow with ArtifactCount: 1 or more doubles gold, 2 or more adds crit, Cp and
     /// evasion, 3 or more adds HP and attack, 4 or more makes the player immortal, and 5 or more
-    /// enables JinBoos.
+    /// enables JinBoss.
     /// </summary>
     public static int Gold()
     {
@@ -46,7 +46,7 @@ public class Artifact
         return UserData.ArtifactCount > 3 ? true : false;
     }
 
-    public static bool JinBoos()
+    public static bool JinBoss()
     {
         return UserData.ArtifactCount > 4 ? true : false;
     }

@@ -37,7 +37,7 @@ public class CSVLoader
             fulltext = binAsset.text; 
         }  
 
-        // Normalises line endings and trims first, as LoadSCVtoList does, so no cell keeps a '\r'
+        // Normalises line endings and trims first, as LoadCSVtoList does, so no cell keeps a '\r'
         // and a trailing newline adds no row keyed by an empty string.
         fulltext = fulltext.Replace( "\r\n", "\n" ).Trim();
 
@@ -56,7 +56,7 @@ public class CSVLoader
         return csvDatas;
     }
 
-    public static List<string[]> LoadSCVtoList(string text)
+    public static List<string[]> LoadCSVtoList(string text)
     {
         string fulltext = null;
         List<string[]> data = new List<string[]>();

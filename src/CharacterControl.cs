@@ -250,7 +250,7 @@ public class CharacterControl : MonoBehaviour
 						{
 							if(eachKeyboard.type == KeyBoardManager.Type.NagativeShield || eachKeyboard.type == KeyBoardManager.Type.NagativeFastShield)
 							{
-							eachKeyboard.Disapeear();
+							eachKeyboard.Disappear();
 							}	
 						}
 							
@@ -258,7 +258,7 @@ public class CharacterControl : MonoBehaviour
 						{
 							if(!eachKeyboard.type.ToString().Contains("Boss"))
 							{
-								eachKeyboard.Disapeear();
+								eachKeyboard.Disappear();
 							}
 						}
 					}

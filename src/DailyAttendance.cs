@@ -27,7 +27,7 @@ public class DailyAttendance
 	public DailyAttendance()
 	{
 		m_DailyCycleCount = 0;
-		m_CSVDailyData = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("DailyDB").text);
+		m_CSVDailyData = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("DailyDB").text);
 		UserData.DataLoad(ref m_DailyCount, "DailyCount");
 		UserData.DataLoad(ref m_DailyCycleCount, "DailyCycleCount");
 	}

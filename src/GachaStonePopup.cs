@@ -25,7 +25,7 @@ public class GachaStonePopup : MonoBehaviour
 	void Start()
 	{
 		// A stone gives the amount of the first DropItemDB row of its stat (row 0, the power stone, when none).
-		List<string[]> items = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("DropItemDB").text);
+		List<string[]> items = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("DropItemDB").text);
 		string text = "";
 
 		for (int i = 0; i < type.Count; i++)

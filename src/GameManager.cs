@@ -45,14 +45,14 @@ public class GameManager : MonoBehaviour
 
 		if (MonsterData.DB.Count == 0)
 		{
-			MonsterData.DB = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("MonsterDB").text);
+			MonsterData.DB = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("MonsterDB").text);
 			foreach (string[] row in MonsterData.DB)
 			{
 				row[4] = Lock.Encrypt(row[4]);
 			}
-			MonsterData.TypeDB = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("MonsterTypeDB").text);
-			MonsterData.BossDB = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("BossDB").text);
-			MonsterData.DropItem = CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>("DropItemDB").text);
+			MonsterData.TypeDB = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("MonsterTypeDB").text);
+			MonsterData.BossDB = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("BossDB").text);
+			MonsterData.DropItem = CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>("DropItemDB").text);
 			StageDB = new List<string[]>(CSVLoader.LoadCSV("StageDB").Values).ToArray();
 			StageType = new List<string[]>(CSVLoader.LoadCSV("StageTypeDB").Values).ToArray();
 
@@ -125,12 +125,12 @@ public class GameManager : MonoBehaviour
 		if (first.type != KeyBoardManager.Type.Normal)
 		{
 			monster.Attack(first.type.ToString().Contains("Boss"));
-			first.Disapeear();
+			first.Disappear();
 			return;
 		}
 
 		combo = combo.EncPlus(1);
-		first.Disapeear();
+		first.Disappear();
 		if (Random.Range(0, 100) < UserData.GetCri())
 		{
 			character.AttackCritical();

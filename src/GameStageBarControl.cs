@@ -64,10 +64,10 @@ public class GameStageBarControl : MonoBehaviour
             stageOn.Add(stage);
         }
 
-        StartCoroutine(ASDF(width));
+        StartCoroutine(PlaceMarkers(width));
     }
 
-    IEnumerator ASDF(float width)
+    IEnumerator PlaceMarkers(float width)
     {
         for (int i = 0; i < stageOn.Count; i++)
         {

@@ -34,7 +34,7 @@ public class KeyBoardControl : MonoBehaviour
 		{
 			GameManager.instance.monster.Attack(type.ToString().Contains("Boss"));
 		}
-		Disapeear();
+		Disappear();
 	}
 
 	public void KnockBack(float distance)
@@ -42,7 +42,7 @@ public class KeyBoardControl : MonoBehaviour
 		transform.position += new Vector3(distance, 0, 0);
 	}
 
-	public void Disapeear()
+	public void Disappear()
 	{
 		if (gone)
 		{

@@ -59,7 +59,7 @@ public class KeyBoardManager : MonoBehaviour
 				KeyBoardControl key = transform.GetChild(i).GetComponent<KeyBoardControl>();
 				if (key)
 				{
-					key.Disapeear();
+					key.Disappear();
 				}
 			}
 			plainTimer = 0;

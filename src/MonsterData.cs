@@ -57,7 +57,7 @@ public class MonsterData : MonoBehaviour {
 				level = (120 + (Chapter - 11) * 10 + Stage);
 			}
 
-			if (Chapter == 11 && Stage == 1 && !UserData.BossClear && !UserData.BossEvent && !Artifact.JinBoos())//no compulsory
+			if (Chapter == 11 && Stage == 1 && !UserData.BossClear && !UserData.BossEvent && !Artifact.JinBoss())//no compulsory
             {
                 GameManager.instance.talkSituation = TalkType.JinBossNotFight;
                 UserData.BossEvent = true;
@@ -65,7 +65,7 @@ public class MonsterData : MonoBehaviour {
 
                 level = 200;
             }
-            else if (!UserData.BossClear && Artifact.JinBoos() && Chapter >= 11 && Stage == 1)
+            else if (!UserData.BossClear && Artifact.JinBoss() && Chapter >= 11 && Stage == 1)
             {
 				if(JinBossPopup.Fight != JinBossPopup.Status.NotFight)
 				{

@@ -95,7 +95,7 @@ public	class	PotionControl : MonoBehaviour
 
 		SoundManager.PlaySFXLoop (GameManager.LoopSound, "GoldIncrease");
 
-		UILabel t_magicalHp = GameManager.instance.character.t_hp;
+		UILabel t_hp = GameManager.instance.character.t_hp;
 
 		while (incValue > 0) {
 			if (incValue > 10) {
@@ -107,7 +107,7 @@ public	class	PotionControl : MonoBehaviour
 			}
 			
 			GameManager.instance.character.pb_hp.value = (float)agoHp / (float)percent;
-			t_magicalHp.text = agoHp + " / " + percent;
+			t_hp.text = agoHp + " / " + percent;
 
 			yield return null;
 		}

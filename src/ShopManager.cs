@@ -118,10 +118,10 @@ public class ShopManager : MonoBehaviour
     {
         if (result.isSuccess)
         {
-            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetriveProductsFinised;
+            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinished;
         }
     }
-    static void OnRetriveProductsFinised(BillingResult result)//복원 했을때
+    static void OnRetrieveProductsFinished(BillingResult result)//복원 했을때
     {
         if (result.isSuccess)
         {
@@ -183,20 +183,20 @@ public class ShopManager : MonoBehaviour
     }
 
     //구입이 되면(구입되었다는 액티비티만 뜸 실제 결제는 아님)
-    static void OnTransactionComplete(IOSStoreKitResponse responce)
+    static void OnTransactionComplete(IOSStoreKitResponse response)
     {
         //state 는 구입 결과를 말함
-        switch (responce.state)
+        switch (response.state)
         {//InAppPurchaseState:다른 폰에서 구입 한 것을 복원(Restored), 아이폰 기본 잠금에서 승인이 요구 될 때 (Deferred), 구입하려고 했을 때 실패(Failed)
 
             case InAppPurchaseState.Purchased://구입했을 때
                 {
-                    inappItem = Lock.Encrypt(responce.productIdentifier);
-                    new ReceiptVerification().Connect(new ReceiptVerification.Receipt("2", responce.receipt, false, string.Empty, string.Empty, string.Empty));
+                    inappItem = Lock.Encrypt(response.productIdentifier);
+                    new ReceiptVerification().Connect(new ReceiptVerification.Receipt("2", response.receipt, false, string.Empty, string.Empty, string.Empty));
                 }
                 break;
             case InAppPurchaseState.Restored://복원 했을 때
-                ProductProvide(responce.productIdentifier);
+                ProductProvide(response.productIdentifier);
                 break;
             case InAppPurchaseState.Deferred:
                 Destroy(MainManager.loadingPopup);
@@ -212,7 +212,7 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    static void OnVerificationComplete(IOSStoreKitVerificationResponse responce)
+    static void OnVerificationComplete(IOSStoreKitVerificationResponse response)
     {
     }
 

@@ -75,12 +75,12 @@ public class StatPointPopup : MonoBehaviour {
                 Stat n = Stat.minatk;
                 // Values 6 and 7 are remapped into 0..2, so the first three enum values are drawn
                 // more often than the rest.
-                int random_m_Stat = Random.Range(0, 8);
-                if (random_m_Stat > 5)
+                int randomStat = Random.Range(0, 8);
+                if (randomStat > 5)
                 {
                     n = (Stat)Random.Range(0, 3);
                 }
-                else n = (Stat)random_m_Stat;
+                else n = (Stat)randomStat;
 
                 // Rejected or duplicate picks decrement i to retry; if fewer than three stats are
                 // eligible this loop never ends.

@@ -321,7 +321,7 @@ public static class UserData
 
 	static List<string[]> Table(string name)
 	{
-		return CSVLoader.LoadSCVtoList(Resources.Load<TextAsset>(name).text);
+		return CSVLoader.LoadCSVtoList(Resources.Load<TextAsset>(name).text);
 	}
 
 	public static void LanguageLoad()

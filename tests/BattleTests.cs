@@ -68,7 +68,7 @@ public class BattleTests
 			Engine.Step();
 		}
 		Assert.InRange(bad.transform.position.x, 0.6f, 0.7f);
-		bad.Disapeear();
+		bad.Disappear();
 		Engine.Run(1f);
 		Assert.Equal(349 - shown - CharacterControl.damage, Hp("T_MonsterHp"));
 		Assert.True(gm.keyBoards.enabled && GameManager.touchEnable);
@@ -246,7 +246,7 @@ public class BattleTests
 		leaving.transform.position = new Vector3(-0.5f, 0, 0);
 		Engine.Step();
 		Assert.Equal(new[] { near.gameObject }, list);
-		owner.Disapeear();
+		owner.Disappear();
 		Engine.Step();
 		Assert.False(near);
 		Assert.True(far);

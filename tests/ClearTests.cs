@@ -197,6 +197,6 @@ public class ClearTests
 	{
 		Harness.Start();
 		UserData.ArtifactCount = count;
-		Assert.Equal(bonuses, string.Join(" ", Artifact.Gold(), Artifact.Cri(), Artifact.Cp(), Artifact.Evs(), Artifact.Hp(), Artifact.Atk(), Artifact.Immortal(), Artifact.JinBoos()));
+		Assert.Equal(bonuses, string.Join(" ", Artifact.Gold(), Artifact.Cri(), Artifact.Cp(), Artifact.Evs(), Artifact.Hp(), Artifact.Atk(), Artifact.Immortal(), Artifact.JinBoss()));
 	}
 }

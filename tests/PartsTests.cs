@@ -36,9 +36,9 @@ public class PartsTests
 	[InlineData("h,h\na,1\nb,2")]
 	[InlineData("h,h\r\na,1\r\nb,2\r\n")]
 	[InlineData("\n h,h\na,1\nb,2 \n\n")]
-	public void LoadSCVtoListSkipsTheHeaderWhateverTheLineEndings(string text)
+	public void LoadCSVtoListSkipsTheHeaderWhateverTheLineEndings(string text)
 	{
-		Assert.Equal("a,1|b,2", string.Join("|", CSVLoader.LoadSCVtoList(text).Select(row => string.Join(",", row))));
+		Assert.Equal("a,1|b,2", string.Join("|", CSVLoader.LoadCSVtoList(text).Select(row => string.Join(",", row))));
 	}
 
 	[Fact]
