@@ -58,10 +58,10 @@ public class CameraMgr : MonoBehaviour
 
             // Each bar is a copy of m_objBackScissor with its camera rect set to one strip, so
             // that prefab needs a Camera component.
-            GameObject objBackScissorLeft = (GameObject)Instantiate(m_objBackScissor);
+            GameObject objBackScissorLeft = Instantiate(m_objBackScissor);
             objBackScissorLeft.GetComponent<Camera>().rect = new Rect(0, 0, Screen.width * fScale / Screen.width, 1f);
 
-            GameObject objBackScissorRight = (GameObject)Instantiate(m_objBackScissor);
+            GameObject objBackScissorRight = Instantiate(m_objBackScissor);
             objBackScissorRight.GetComponent<Camera>().rect = new Rect((Screen.width - Screen.width * fScale) / Screen.width, 0, Screen.width * fScale / Screen.width, 1f);
 
         }
@@ -80,11 +80,11 @@ public class CameraMgr : MonoBehaviour
                 }
             }
 
-            GameObject objBackScissorBottom = (GameObject)Instantiate(m_objBackScissor);
+            GameObject objBackScissorBottom = Instantiate(m_objBackScissor);
             objBackScissorBottom.GetComponent<Camera>().rect = new Rect(0, 0, 1f, Screen.height * fScale / Screen.height);
 
 
-            GameObject objBackScissorUpper = (GameObject)Instantiate(m_objBackScissor);
+            GameObject objBackScissorUpper = Instantiate(m_objBackScissor);
             objBackScissorUpper.GetComponent<Camera>().rect = new Rect(0, (Screen.height - Screen.height * fScale) / Screen.height, 1f, Screen.height * fScale / Screen.height);
         }
     }

@@ -598,7 +598,7 @@ public class CharacterControl : MonoBehaviour
 			HpMax();
 			sumCurrentHp = sumMaxHp;
 		}
-		pb_hp.value = (float)sumCurrentHp/(float)sumMaxHp;
+		pb_hp.value = (float)sumCurrentHp/sumMaxHp;
 
 		t_hp.text = (sumCurrentHp+UserData.EncToDecInt(protective))+ " / " + sumMaxHp;
 	}

@@ -20,10 +20,8 @@ public class Common : MonoBehaviour
 
 	public static GameObject Create(string name, Vector3 pos)
 	{
-		GameObject Object;
-
 		// Loads from the Resources root; Create with a parent loads from "Popup/" instead.
-		Object = GameObject.Instantiate(Resources.Load<GameObject>(name)) as GameObject;
+		GameObject Object = GameObject.Instantiate(Resources.Load<GameObject>(name));
 
 		Object.transform.position = pos;
 
@@ -32,9 +30,7 @@ public class Common : MonoBehaviour
 
 	public static GameObject Create(string name, GameObject parent, Vector3 pos)
 	{
-		GameObject Object;
-
-		Object = GameObject.Instantiate(Resources.Load<GameObject>("Popup/" + name)) as GameObject;
+		GameObject Object = GameObject.Instantiate(Resources.Load<GameObject>("Popup/" + name));
 
 		Object.transform.parent = parent.transform;
 

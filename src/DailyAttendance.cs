@@ -53,7 +53,7 @@ public class DailyAttendance
 
 		// The row is the streak day and the column picks the first-cycle reward until one full
 		// cycle is done, then the second column for every later cycle.
-		string rewardStr = m_CSVDailyData[m_DailyCount][(int)m_DailyCycleCount > 0 ? 1 : 0];// if we get reward second time, so we should read second cell, else read first cell
+		string rewardStr = m_CSVDailyData[m_DailyCount][m_DailyCycleCount > 0 ? 1 : 0];// if we get reward second time, so we should read second cell, else read first cell
 		DailyReward RewardSetup = new DailyReward(rewardStr);
 
 		if (RewardSetup.RewardItemID.Equals("C"))

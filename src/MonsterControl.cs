@@ -371,7 +371,7 @@ public class MonsterControl : MonoBehaviour
 			curHp = 0;
 		}
 
-		pb_hp.value = (float)curHp / (float)hp;
+		pb_hp.value = (float)curHp / hp;
 		t_hp.text = curHp + " / " + hp;
 	}
 

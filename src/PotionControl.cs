@@ -106,7 +106,7 @@ public	class	PotionControl : MonoBehaviour
 				agoHp += 1;
 			}
 			
-			GameManager.instance.character.pb_hp.value = (float)agoHp / (float)percent;
+			GameManager.instance.character.pb_hp.value = (float)agoHp / percent;
 			t_hp.text = agoHp + " / " + percent;
 
 			yield return null;

@@ -76,7 +76,7 @@ public class TreasurePopup : MonoBehaviour
 
 		// capture screen shot and store file
 		Texture2D srt = new Texture2D (Screen.width, Screen.height, TextureFormat.RGB24, true);
-		srt.ReadPixels (new Rect (0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0, true);
+		srt.ReadPixels (new Rect (0f, 0f, Screen.width, Screen.height), 0, 0, true);
 		srt.Apply();
 
 		byte[] imgData = srt.EncodeToPNG();
