@@ -43,11 +43,11 @@ public class Artifact
 
     public static bool Immortal()
     {
-        return UserData.ArtifactCount > 3 ? true : false;
+        return UserData.ArtifactCount > 3;
     }
 
     public static bool JinBoss()
     {
-        return UserData.ArtifactCount > 4 ? true : false;
+        return UserData.ArtifactCount > 4;
     }
 }

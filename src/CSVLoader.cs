@@ -58,10 +58,8 @@ public class CSVLoader
 
     public static List<string[]> LoadCSVtoList(string text)
     {
-        string fulltext = null;
+        string fulltext = text;
         List<string[]> data = new List<string[]>();
-
-        fulltext = text;
 
         // Normalises line endings and trims first, so a trailing newline adds no empty row and no
         // cell keeps a '\r'.

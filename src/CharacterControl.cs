@@ -186,7 +186,7 @@ public class CharacterControl : MonoBehaviour
 				try{
 					StartCoroutine(AttackEffect("Skill"+ m_SkillInfoArray[comboGraphic]));
 					SoundManager.PlaySFX(SkillSoundName+skillSound[0]);
-					HudTextSetting(skillType == SkillType.Heal ? true : false);
+					HudTextSetting(skillType == SkillType.Heal);
 					if(hudCount1 > 0 && damage > 0)
 					{
 						StartCoroutine(HudText(0, hudCount1, HudTextControl.AttackType.Skill));
@@ -304,7 +304,6 @@ public class CharacterControl : MonoBehaviour
 	void HudTextSetting(bool heal = false)
 	{
 		int sum = hudCount1 + hudCount2;
-		hudDamageArray = null;
 		hudDamageArray = new int[sum];
 
 		int sumDamage = damage;
@@ -434,7 +433,6 @@ public class CharacterControl : MonoBehaviour
 			HudSize = 1.2f;
 		}
 		else if(attackType == KeyBoardManager.AttackType.Skill){
-		 	SkillType type  = skillType;
 			// Skill damage is roll × ((combo + 5)^1.9 × 0.01) × k + k × 0.5, where k is attribute
 			// column 1. For example, roll 100, combo 5 and k 2 give 100 × 0.794 × 2 + 1 ≈ 160.
 			CharacterControl.damage = Mathf.RoundToInt(damage *
@@ -442,14 +440,14 @@ public class CharacterControl : MonoBehaviour
 			float.Parse(UserData.characterAttribute[UserData.SelectCharacter][1]) +
 			float.Parse(UserData.characterAttribute[UserData.SelectCharacter][1]) * 0.5f);
 			CharacterControl.heal = 0;
-			if(type  == SkillType.Heal)
+			if(skillType == SkillType.Heal)
 			{
 				CharacterControl.heal = Mathf.RoundToInt(damage * (Mathf.Pow(UserData.EncToDecFloat(GameManager.combo) + 5f, 1.9f) * 0.01f) *
 				float.Parse(UserData.characterAttribute[UserData.SelectCharacter][1]) +
 				float.Parse(UserData.characterAttribute[UserData.SelectCharacter][1]) * 0.5f);
 				CharacterControl.damage = 0;
 			}
-			else if(type  == SkillType.BloodSucking)
+			else if(skillType == SkillType.BloodSucking)
 			{
 				// Life steal uses the same formula with the first term scaled by 0.6. Roll 100,
 				// combo 5 and k 2 heal about 96, and the skill damage still applies.

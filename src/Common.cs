@@ -72,9 +72,7 @@ public class Common : MonoBehaviour
 		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
 
-		string packageName = currentActivity.Call<string>("getPackageName");
-
-		Common.packageName = packageName;
+		Common.packageName = currentActivity.Call<string>("getPackageName");
 	}
 
 	static void OnPackageInfoLoaded()

@@ -147,8 +147,7 @@ public class MonsterControl : MonoBehaviour
 
 		// A running combo is left alone; otherwise the attack plays at triple speed, choosing from
 		// Attack_1 to Attack_3 because the upper bound of Random.Range for ints is exclusive.
-		if (spine.AnimationName.Contains ("Combo")) {
-		} else {
+		if (!spine.AnimationName.Contains ("Combo")) {
 			spine.timeScale = 3f;
 			spine.AnimationName = "Attack_" + Random.Range(1, 4);
 		}
@@ -256,10 +255,8 @@ public class MonsterControl : MonoBehaviour
 	public	void	PlayAnimation( string name, bool loop = false ) {
 		if (name == "Combo") {
 			playComboAni = true;
-		} else {
-			if (name != "Combo" && playComboAni) {
-				return;
-			}
+		} else if (playComboAni) {
+			return;
 		}
 		spine.loop = loop;
 		spine.AnimationName = name;
@@ -302,11 +299,8 @@ public class MonsterControl : MonoBehaviour
 	/// shares of 8 to 11, with the final share taking whatever remains. Because of the random
 	/// spread, the last share can come out larger or smaller than the rest.
 	/// </summary>
-	void HudTextDamageSetting(bool heal, int hudcount, int damage)
+	void HudTextDamageSetting(bool heal, int count, int damage)
 	{
-		int count = hudcount;
-
-		hudDamageArray = null;
 		hudDamageArray = new int[count];
 
 		int dmg = damage;

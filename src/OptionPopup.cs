@@ -78,9 +78,8 @@ public class OptionPopup : MonoBehaviour {
 
         if (Application.loadedLevelName == "Game")
         {
-            bool autoToggle = UserData.Auto;
             tg_Auto.value = UserData.Auto;
-            tg_Auto.GetComponentInChildren<UILabel>().text = autoToggle ? "ON" : "OFF";
+            tg_Auto.GetComponentInChildren<UILabel>().text = UserData.Auto ? "ON" : "OFF";
             
             // The toggle only responds when the auto-play purchase is owned, but its shown state
             // still follows UserData.Auto.

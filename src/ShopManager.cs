@@ -60,7 +60,7 @@ public class ShopManager : MonoBehaviour
         InAppList.Add("RaidOneMore", "comboknights.RaidContinue".ToLower());
         InAppList.Add("Auto", "comboknights.AutoPlay".ToLower());
 
-        for (int i = 1; i < 15; i++)
+        for (int i = 1; i < charName.Length; i++)
         {
             InAppList.Add("Character" + i, "comboknights." + charName[i].ToLower());
         }
@@ -75,7 +75,7 @@ public class ShopManager : MonoBehaviour
 
     void Start()
     {
-        for (int i = 1; i < 15; i++)
+        for (int i = 1; i < charName.Length; i++)
             AddProduct(InAppList["Character" + i]);
 
         AddProduct(InAppList["Auto"]);
@@ -496,9 +496,7 @@ public class ReceiptVerification : Base
 
     public override void Connect(object param = null)
     {
-        Dictionary<string, object> dic = new Dictionary<string, object>();
-
-        dic = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(JsonFx.Json.JsonWriter.Serialize(param));
+        Dictionary<string, object> dic = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(JsonFx.Json.JsonWriter.Serialize(param));
 
         GameObject.Find("ShopManager").GetComponent<ShopManager>().WebConnectProxy<ReceiptVerification>(this, dic, 7, false);
     }

@@ -131,8 +131,7 @@ public class ShopPopup : MonoBehaviour {
         {
             if (m_SelectProduct == InAppPurchaseType.None) return;
             MainManager.ButtonSwitch = false;
-            if (m_SelectProduct != InAppPurchaseType.None)
-                ShopManager.Instance.Purchase(m_SelectProduct.ToString(), "");
+            ShopManager.Instance.Purchase(m_SelectProduct.ToString(), "");
         }
 	}
 

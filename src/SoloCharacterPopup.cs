@@ -81,14 +81,7 @@ public class SoloCharacterPopup : MonoBehaviour {
     }
     public void CharacterInfoSetting(int select)
     {
-        if (select == 15)
-        {
-            t_name.text = Localization.Get("charname" + select);
-        }
-        else
-        {
-            t_name.text = Localization.Get("charname" + select);
-        }
+        t_name.text = Localization.Get("charname" + select);
 
         t_level.text = "LV." + UserData.UserLevelExpDemandExp(select)[0];
         // Green text in brackets is the bonus from equipment, artifacts and overcome.

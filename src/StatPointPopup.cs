@@ -64,8 +64,8 @@ public class StatPointPopup : MonoBehaviour {
         UserData.CharacterInfo charInfo = UserData.charInfo[m_Character];
 
         // Crit at 100 or evasion at 66 or above excludes that stat from the random pick.
-        bool cri = UserData.GetCri(m_Character) >= 100 ? true : false;
-        bool evs = UserData.GetEvs(m_Character) >= 66 ? true : false;
+        bool cri = UserData.GetCri(m_Character) >= 100;
+        bool evs = UserData.GetEvs(m_Character) >= 66;
 
         if (UserData.LevelTutoClear)
         {
