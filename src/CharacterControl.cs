@@ -232,19 +232,19 @@ public class CharacterControl : MonoBehaviour
 					GameManager.instance.KeyBoardUnPause();
 					KeyBoardManager.stop = false;
 				}
-				GameObject[] temp = GameObject.FindGameObjectsWithTag("NagativeKeyBoard");
+				GameObject[] negativeKeys = GameObject.FindGameObjectsWithTag("NagativeKeyBoard");
 				if(skillType != SkillType.Stun){
-					foreach(GameObject eachTemp in temp){
+					foreach(GameObject negativeKey in negativeKeys){
 
 						// Push-back is a random 0.1 to 0.15 plus 0.03 per combo, counting at most
 						// 20 combo. Combo 10 gives 0.4 to 0.45.
-						eachTemp.GetComponent<KeyBoardControl>().KnockBack(UnityEngine.Random.Range(0.1f,0.15f)+(combo>20 ? 20 : combo)*0.03f);
+						negativeKey.GetComponent<KeyBoardControl>().KnockBack(UnityEngine.Random.Range(0.1f,0.15f)+(combo>20 ? 20 : combo)*0.03f);
 					}
 				}
 				if(skillType == SkillType.Single){
-					foreach(GameObject eachTemp in temp){
+					foreach(GameObject negativeKey in negativeKeys){
 
-						KeyBoardControl eachKeyboard = eachTemp.GetComponent<KeyBoardControl>();
+						KeyBoardControl eachKeyboard = negativeKey.GetComponent<KeyBoardControl>();
 						bool powerSkillCheck = UserData.EnctoDecBool(GameManager.powerSkill);
 						if(!powerSkillCheck)
 						{

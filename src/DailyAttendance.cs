@@ -83,14 +83,14 @@ public class DailyAttendance
 
 	public DailyReward[] GetDailyRewardInfo()
 	{
-		List<DailyReward> m_CSVDailyRewardDataList = new List<DailyReward>();
-		int m_cycle = (m_DailyCycleCount > 0 ? 1 : 0);
+		List<DailyReward> rewards = new List<DailyReward>();
+		int cycle = (m_DailyCycleCount > 0 ? 1 : 0);
 		int count, size;
 		for (count = 0, size = m_CSVDailyData.Count; count < size; count++)
 		{
-			m_CSVDailyRewardDataList.Add(new DailyReward(m_CSVDailyData[count][m_cycle]));// if we get reward second time, so we should read second cell, else read first cell
+			rewards.Add(new DailyReward(m_CSVDailyData[count][cycle]));// if we get reward second time, so we should read second cell, else read first cell
 		}
-		return m_CSVDailyRewardDataList.ToArray();
+		return rewards.ToArray();
 	}
 
 	public void Complete()

@@ -59,12 +59,12 @@ public class MapControl : MonoBehaviour
 		// There are 12 slots but only indexes 0 to 10 are filled, for buttons BT_Chapter_1 to
 		// BT_Chapter_11.
 		UIButton[] chaptering = new UIButton[12];
-		UILabel[] temp = new UILabel[12];
+		UILabel[] labels = new UILabel[12];
 
 		for (int i = 1; i < 12; ++i)
 		{
 			chaptering[i-1] = tt_map.FindChild("BT_Chapter_" + i).GetComponent<UIButton>();
-			temp[i-1] = chaptering[i-1].transform.FindChild("Label").GetComponent<UILabel>();
+			labels[i-1] = chaptering[i-1].transform.FindChild("Label").GetComponent<UILabel>();
 		}
 
 		for(int i = 1; i < 12; ++i)
@@ -72,7 +72,7 @@ public class MapControl : MonoBehaviour
 			if(i < chapter)
 			{
 				chaptering[i-1].normalSprite = "Map_Clear";
-				temp[i-1].text = Localization.Get("clear");
+				labels[i-1].text = Localization.Get("clear");
 			}
 			else if(i == chapter)
 			{
@@ -80,25 +80,25 @@ public class MapControl : MonoBehaviour
 				sp_finger.transform.localPosition = new Vector2(20f, -20f);
 
 				chaptering[i-1].normalSprite = "Map_on";
-				temp[i-1].text = Localization.Get("chapter");
+				labels[i-1].text = Localization.Get("chapter");
 
 				if(UserData.UserChapter > 20)
 				{
-					temp[i-1].text = Localization.Get("deepabyss");
+					labels[i-1].text = Localization.Get("deepabyss");
 					// The deep abyss level is UserBestStage-299 once the best stage passes 300,
 					// otherwise 1. Example: 305 gives 6.
-					temp[i-1].text += UserData.UserBestStage > 300 ? UserData.UserBestStage-299 : 1;
+					labels[i-1].text += UserData.UserBestStage > 300 ? UserData.UserBestStage-299 : 1;
 				}
 				else if(UserData.UserChapter > 10)
 				{
-					temp[i-1].text = Localization.Get("abyss");
+					labels[i-1].text = Localization.Get("abyss");
 					// Chapters 11 to 20 show as abyss 1 to 10.
-					temp[i-1].text += UserData.UserChapter-10;
+					labels[i-1].text += UserData.UserChapter-10;
 				}
 				else
 				{
 					// Adds the chapter number to the "chapter" text set above.
-					temp[i-1].text += i;
+					labels[i-1].text += i;
 				}
 
 			}
@@ -106,8 +106,8 @@ public class MapControl : MonoBehaviour
 			{
 				chaptering[i-1].enabled = false;
 				chaptering[i-1].normalSprite = "Map_off";
-				temp[i-1].text = Localization.Get("chapter");
-				temp[i-1].text += i;
+				labels[i-1].text = Localization.Get("chapter");
+				labels[i-1].text += i;
 			}
 		}
 

@@ -75,16 +75,16 @@ public class TreasurePopup : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		// capture screen shot and store file
-		Texture2D srt = new Texture2D (Screen.width, Screen.height, TextureFormat.RGB24, true);
-		srt.ReadPixels (new Rect (0f, 0f, Screen.width, Screen.height), 0, 0, true);
-		srt.Apply();
+		Texture2D capture = new Texture2D (Screen.width, Screen.height, TextureFormat.RGB24, true);
+		capture.ReadPixels (new Rect (0f, 0f, Screen.width, Screen.height), 0, 0, true);
+		capture.Apply();
 
-		byte[] imgData = srt.EncodeToPNG();
+		byte[] imgData = capture.EncodeToPNG();
 		string path = Application.persistentDataPath + "/screenShot.png";
 		System.IO.File.WriteAllBytes(path, imgData);
 
 		SWorker.SocialWorker.CreateChooser("Share", path, OnResult);
-		DestroyImmediate(srt);
+		DestroyImmediate(capture);
 	}
 
 	public void OnBack()
