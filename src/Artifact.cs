@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class Artifact
 {
-    public Artifact()
-    {
-    }
-
     /// <summary>
     /// Bonuses grow with ArtifactCount: 1 or more doubles gold, 2 or more adds crit, Cp and
     /// evasion, 3 or more adds HP and attack, 4 or more makes the player immortal, and 5 or more

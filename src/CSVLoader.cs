@@ -5,10 +5,6 @@ using JsonFx.Json;
 
 public class CSVLoader
 {
-    public CSVLoader()
-    {
-    }
-
     public static void LoadCSV()
     {
         LoadCSV("");

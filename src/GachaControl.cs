@@ -32,11 +32,6 @@ public class GachaControl : MonoBehaviour
         click.SetActive(false);
         Invoke("SkipOn", 2f);
 
-		string str = "";
-		for (int i = 0; i < UserData.gachaPB.Length; i++) {
-			str += " "+Lock.Decrypt(UserData.gachaPB [i]) + ",";
-		}
-		
         SoundManager.PlaySFX("Gacha_intro");
         DOTween.To(() => castle.transform.position, pNewValue => castle.transform.position = pNewValue, new Vector3(0, 0, -0.2f), 1F).SetDelay(1f).SetEase(Ease.OutBounce).OnComplete(CastleShakeStart).Play();
 
