@@ -60,7 +60,7 @@ public class ShopManager : MonoBehaviour
         InAppList.Add("RaidOneMore", "comboknights.RaidContinue".ToLower());
         InAppList.Add("Auto", "comboknights.AutoPlay".ToLower());
 
-        for (int i = 1; i < charName.Length; i++)
+        for (int i = 1; i < 15; i++)
         {
             InAppList.Add("Character" + i, "comboknights." + charName[i].ToLower());
         }
@@ -75,7 +75,7 @@ public class ShopManager : MonoBehaviour
 
     void Start()
     {
-        for (int i = 1; i < charName.Length; i++)
+        for (int i = 1; i < 15; i++)
             AddProduct(InAppList["Character" + i]);
 
         AddProduct(InAppList["Auto"]);
@@ -118,10 +118,10 @@ public class ShopManager : MonoBehaviour
     {
         if (result.isSuccess)
         {
-            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinished;
+            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetriveProductsFinised;
         }
     }
-    static void OnRetrieveProductsFinished(BillingResult result)//복원 했을때
+    static void OnRetriveProductsFinised(BillingResult result)//복원 했을때
     {
         if (result.isSuccess)
         {
@@ -183,20 +183,20 @@ public class ShopManager : MonoBehaviour
     }
 
     //구입이 되면(구입되었다는 액티비티만 뜸 실제 결제는 아님)
-    static void OnTransactionComplete(IOSStoreKitResponse response)
+    static void OnTransactionComplete(IOSStoreKitResponse responce)
     {
         //state 는 구입 결과를 말함
-        switch (response.state)
+        switch (responce.state)
         {//InAppPurchaseState:다른 폰에서 구입 한 것을 복원(Restored), 아이폰 기본 잠금에서 승인이 요구 될 때 (Deferred), 구입하려고 했을 때 실패(Failed)
 
             case InAppPurchaseState.Purchased://구입했을 때
                 {
-                    inappItem = Lock.Encrypt(response.productIdentifier);
-                    new ReceiptVerification().Connect(new ReceiptVerification.Receipt("2", response.receipt, false, string.Empty, string.Empty, string.Empty));
+                    inappItem = Lock.Encrypt(responce.productIdentifier);
+                    new ReceiptVerification().Connect(new ReceiptVerification.Receipt("2", responce.receipt, false, string.Empty, string.Empty, string.Empty));
                 }
                 break;
             case InAppPurchaseState.Restored://복원 했을 때
-                ProductProvide(response.productIdentifier);
+                ProductProvide(responce.productIdentifier);
                 break;
             case InAppPurchaseState.Deferred:
                 Destroy(MainManager.loadingPopup);
@@ -212,7 +212,7 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    static void OnVerificationComplete(IOSStoreKitVerificationResponse response)
+    static void OnVerificationComplete(IOSStoreKitVerificationResponse responce)
     {
     }
 
@@ -496,7 +496,9 @@ public class ReceiptVerification : Base
 
     public override void Connect(object param = null)
     {
-        Dictionary<string, object> dic = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(JsonFx.Json.JsonWriter.Serialize(param));
+        Dictionary<string, object> dic = new Dictionary<string, object>();
+
+        dic = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(JsonFx.Json.JsonWriter.Serialize(param));
 
         GameObject.Find("ShopManager").GetComponent<ShopManager>().WebConnectProxy<ReceiptVerification>(this, dic, 7, false);
     }

@@ -131,7 +131,8 @@ public class ShopPopup : MonoBehaviour {
         {
             if (m_SelectProduct == InAppPurchaseType.None) return;
             MainManager.ButtonSwitch = false;
-            ShopManager.Instance.Purchase(m_SelectProduct.ToString(), "");
+            if (m_SelectProduct != InAppPurchaseType.None)
+                ShopManager.Instance.Purchase(m_SelectProduct.ToString(), "");
         }
 	}
 
