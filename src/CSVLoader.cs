@@ -17,7 +17,7 @@ public class CSVLoader
     {
         TextAsset binAsset = null;
         string fulltext = null;
-        List<string[]> data = new List<string[]>();
+        List<string[]> data = null;
         Dictionary<string, string[]> csvDatas = new Dictionary<string, string[]>();
 
         // 파일 읽기
@@ -33,16 +33,9 @@ public class CSVLoader
             fulltext = binAsset.text; 
         }  
 
-        // Normalises line endings and trims first, as LoadCSVtoList does, so no cell keeps a '\r'
-        // and a trailing newline adds no row keyed by an empty string.
-        fulltext = fulltext.Replace( "\r\n", "\n" ).Trim();
-
-        // 라인 단위로 분리
-        string[] lines = fulltext.Split('\n');
-        for (int i = 1; i < lines.Length; ++i)
-        {
-            data.Add(lines[i].Split(','));
-        }
+        // The rows are read as LoadCSVtoList reads them, so no cell keeps a '\r' and a trailing
+        // newline adds no row keyed by an empty string.
+        data = LoadCSVtoList(fulltext);
 
         for (int j = 0; j < data.Count; j++)
         {

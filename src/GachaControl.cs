@@ -167,7 +167,6 @@ public class GachaControl : MonoBehaviour
         product = "stone";
         GachaStonePopup.Upgrade = GachaStonePopup.Path.Gacha;
         GachaStonePopup.type.Clear();
-        System.Random ramdom = new System.Random();
         // Next(0, 2) returns 0 or 1, giving an even split between the two stone types.
         int r = ramdom.Next(0, 2);
         
